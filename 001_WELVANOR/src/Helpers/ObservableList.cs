@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+
+namespace WELVANOR.Helpers
+{
+	/// <summary>
+	/// Defines an observable list.
+	/// </summary>
+    public class ObservableList<T> : ObservableCollection<T>
+    {
+        /// <summary>
+        /// When true, Add skips the base notifications, so listeners learn of the new items only
+        /// from a later change.
+        /// </summary>
+        public bool IsUpdating { get; set; }
+
+        public new void Add(T item)
+        {
+            if (IsUpdating)
+                Items.Add(item);
+            else
+                base.Add(item);
+        }
+    }
+
+    public class RangeObservableCollection<T> : ObservableCollection<T>
+    {
+        public RangeObservableCollection() : base()
+        {
+        }
+
+        public RangeObservableCollection(IEnumerable<T> collection) : base(collection)
+        {
+        }
+
+        public RangeObservableCollection(List<T> list) : base(list)
+        {
+        }
+
+        /// <summary>
+        /// Replaces the whole contents with the given items and raises a single Reset instead of
+        /// one event per item.
+        /// </summary>
+        public void AddRange(IEnumerable<T> collection)
+        {
+            // Copies a lazy sequence once so it is not enumerated twice.
+            var _collection = collection as System.Collections.Generic.IList<T> ?? new List<T>(collection);
+
+            this.CheckReentrancy();
+
+            //  We can't call any callbacks so clear items
+            ClearItems();
+
+            foreach (var item in _collection)
+            {
+                // Inserting at index 0 each time stores the items in reverse order: A, B, C end up
+                // as C, B, A.
+                InsertItem(0, item);
+            }
+
+            // Raised by hand because the item changes above go straight to the list without
+            // notifying.
+            this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(Count)));
+            this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Item[]"));
+            this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        }
+    }
+}

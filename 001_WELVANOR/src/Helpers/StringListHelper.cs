@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace WELVANOR.Helpers
+{
+    /// <summary>
+    /// Intended for subclasses. Reflection reads only the members declared on the runtime type
+    /// itself, not inherited ones.
+    /// </summary>
+    public class StringListHelper
+    {
+        public List<string> GetListOfFields()
+        {
+            List<string> result = new List<string>();
+
+            foreach (FieldInfo fi in this.GetType().GetTypeInfo().DeclaredFields)
+            {
+                // A null value throws here. Backing fields of auto-properties are included.
+                result.Add(fi.GetValue(this).ToString());
+            }
+            return result;
+        }
+
+
+        public List<string> GetListOfProperties()
+        {
+            List<string> result = new List<string>();
+
+            foreach (PropertyInfo fi in this.GetType().GetTypeInfo().DeclaredProperties)
+            {
+                result.Add(fi.GetValue(this).ToString());
+            }
+            return result;
+        }
+
+    }
+}

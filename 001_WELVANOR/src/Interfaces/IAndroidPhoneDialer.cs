@@ -1,0 +1,7 @@
+namespace WELVANOR.Interfaces
+{
+	public interface IAndroidPhoneDialer
+	{
+		void PlaceDirectPhoneCall(string number);
+	}
+}

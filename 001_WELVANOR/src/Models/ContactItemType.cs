@@ -1,0 +1,12 @@
+namespace WELVANOR.Models
+{
+	/// <summary>
+	/// An unset value is Default, the member at zero.
+	/// </summary>
+	public enum ContactItemType
+	{
+		Default,
+		Custom,
+		SpeedDial
+	}
+}

@@ -1,0 +1,12 @@
+namespace WELVANOR.Models
+{
+	/// <summary>
+	/// An unset value is Available, the member at zero.
+	/// </summary>
+	public enum QueueState
+	{
+		Available,
+		Busy,
+		Offline
+	}
+}

@@ -1,0 +1,16 @@
+using Xamarin.Forms.Xaml;
+
+namespace WELVANOR.Partners
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class DarkTheme_zalmenix : Xamarin.Forms.ResourceDictionary
+	{
+		/// <summary>
+		/// Key names must stay identical across partner themes for lookups to resolve.
+		/// </summary>
+		public DarkTheme_zalmenix()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using WELVANOR.ExtendedControls;
+using RA.Commands;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace WELVANOR.Templates
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MivonixemExtensionRowTemplate : StackLayout
+    {
+        public MivonixemExtensionRowTemplate()
+        {
+            InitializeComponent();
+        }
+
+        void ExtensionPhone_Clicked(object sender, System.EventArgs e)
+        {
+            // Reads the label's bound Extension text rather than the binding context, so the
+            // dialed number is whatever the row currently displays.
+            var number = numberLabel.Text;
+            if (!string.IsNullOrEmpty(number))
+            {
+                // Empty or null extension skips dialing.
+                PlaceDirectPhoneCallCommand.Execute(number);
+            }
+        }
+
+        void MivonixemLabel_Clicked(object sender, System.EventArgs e)
+        {
+        }
+    }
+}
