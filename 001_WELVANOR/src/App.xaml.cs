@@ -2,6 +2,8 @@ using WELVANOR.Helpers;
 using WELVANOR.Main;
 using WELVANOR.Services;
 using WELVANOR.ViewModels;
+using WELVANOR.Core._DIModule;
+using WELVANOR._DIModule;
 using LightInject;
 using Xamarin.Forms;
 
@@ -15,6 +17,8 @@ namespace WELVANOR
         {
             // Language resources are loaded before the XAML is parsed and the theme is applied,
             // and the main page is built only after both.
+            Services.RegisterFrom<CoreDIModule>();
+            Services.RegisterFrom<IPNMDIModule>();
             LanguageViewModel.LoadLanguageResources();
             InitializeComponent();
             RA.TM.ChangeTheme(Settings.ThemeOption);

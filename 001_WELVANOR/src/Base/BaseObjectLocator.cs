@@ -1,4 +1,3 @@
-using DLToolkit.Forms.Controls;
 using WELVANOR.Helpers;
 using WELVANOR.Main;
 using WELVANOR.Models;

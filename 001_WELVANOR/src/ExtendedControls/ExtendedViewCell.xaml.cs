@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using RA;
+using static WELVANOR.RA;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -4,26 +4,6 @@ using System.Collections.Specialized;
 
 namespace WELVANOR.Helpers
 {
-	/// <summary>
-	/// Defines an observable list.
-	/// </summary>
-    public class ObservableList<T> : ObservableCollection<T>
-    {
-        /// <summary>
-        /// When true, Add skips the base notifications, so listeners learn of the new items only
-        /// from a later change.
-        /// </summary>
-        public bool IsUpdating { get; set; }
-
-        public new void Add(T item)
-        {
-            if (IsUpdating)
-                Items.Add(item);
-            else
-                base.Add(item);
-        }
-    }
-
     public class RangeObservableCollection<T> : ObservableCollection<T>
     {
         public RangeObservableCollection() : base()

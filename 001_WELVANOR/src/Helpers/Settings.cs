@@ -325,6 +325,15 @@ namespace WELVANOR.Helpers
             set { Preferences.Set(defaulthostconnectionKey, value); }
         }
 
+        /// <summary>
+        /// Base URL of the voicemail service; the telephone system's own unless set.
+        /// </summary>
+        public static string VoicemailApiBase
+        {
+            get { return Preferences.Get("voicemailapibase_key", "https://api.telephony.example/api/Voicemail/v1/"); }
+            set { Preferences.Set("voicemailapibase_key", value); }
+        }
+
         public static bool IsSecureConnection
         {
             get { return Preferences.Get(issecureconnectionKey, issecureconnectionDefault); }

@@ -2,7 +2,6 @@ using System;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using WELVANOR.Common;
 using WELVANOR.Services;
 using WELVANOR.Views;
 

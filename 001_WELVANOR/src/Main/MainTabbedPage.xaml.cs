@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using WELVANOR.Common;
 using WELVANOR.Services;
 using WELVANOR.Resx;
 using WELVANOR.Views;

@@ -1,7 +1,6 @@
 using System;
 
 using Xamarin.Forms;
-using WELVANOR.Common;
 using WELVANOR.Services;
 using WELVANOR.Views;
 

@@ -52,16 +52,16 @@ namespace WELVANOR.Models
                 // follow in the same batch rebuild state from empty.
                 if (castable == typeof(ClearStateEvent))
                 {
-                    MyApp.Locator.QueuesViewModel.ClearAsteriskEvents();
-                    MyApp.Locator.PhonesActivityViewModel.Clear();
-                    MyApp.Locator.ContactsViewModel.Clear();
+                    RA.L.QueuesViewModel.ClearAsteriskEvents();
+                    RA.L.PhonesActivityViewModel.Clear();
+                    RA.L.ContactsViewModel.Clear();
                 }
                 else if (castable == typeof(CompleteStateEndEvent))
                 {
                     RaiseDataLoadCompleted();
                     // The initialized message can be sent twice in one batch, here and again after
                     // the loop when initialization is still flagged.
-                    MessagingCenter.Send(MyApp.AppInitializer, MessagingCenterHelper.AsteriskInitialized);
+                    MessagingCenter.Send(RA.A, MessagingCenterHelper.AsteriskInitialized);
                 }
                 else if (castable == typeof(QueueJoinEvent))
                 {
@@ -69,21 +69,21 @@ namespace WELVANOR.Models
 
                     // The phone item is looked up before the queue so the activity feed gets the
                     // caller even when the queue name is unknown.
-                    Mivonixem mivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.CallerID, log);
+                    Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.CallerID, log);
 
-                    Queue queue = MyApp.Locator.QueuesViewModel.QueueDictionary.ValueOf(e.Queue, log);
+                    Queue queue = RA.L.QueuesViewModel.QueueDictionary.ValueOf(e.Queue, log);
                     if (queue != null)
                     {
                         queue.Add(e);
                     }
 
-                    MyApp.Locator.PhonesActivityViewModel.Update(e.GetExtensionFromChannel(), e, mivonixem);
+                    RA.L.PhonesActivityViewModel.Update(e.GetExtensionFromChannel(), e, mivonixem);
                 }
                 else if (castable == typeof(QueueLeaveEvent))
                 {
                     QueueLeaveEvent e = (QueueLeaveEvent)asteriskEvent;
 
-                    Queue queue = MyApp.Locator.QueuesViewModel.QueueDictionary.ValueOf(e.Queue, log);
+                    Queue queue = RA.L.QueuesViewModel.QueueDictionary.ValueOf(e.Queue, log);
                     if (queue != null)
                     {
                         // Any caller leaving puts the whole queue back to Available, whatever
@@ -92,13 +92,13 @@ namespace WELVANOR.Models
                         queue.Remove(e);
                     }
 
-                    MyApp.Locator.PhonesActivityViewModel.Update(e.GetExtensionFromChannel(), e);
+                    RA.L.PhonesActivityViewModel.Update(e.GetExtensionFromChannel(), e);
                 }
                 else if (castable == typeof(QueueMemberAddedEvent))
                 {
                     QueueMemberAddedEvent e = (QueueMemberAddedEvent)asteriskEvent;
 
-                    Queue queue = MyApp.Locator.QueuesViewModel.QueueDictionary.ValueOf(e.Queue, log);
+                    Queue queue = RA.L.QueuesViewModel.QueueDictionary.ValueOf(e.Queue, log);
                     if (queue != null)
                     {
                         queue.Add(e);
@@ -108,7 +108,7 @@ namespace WELVANOR.Models
                 {
                     QueueMemberRemovedEvent e = (QueueMemberRemovedEvent)asteriskEvent;
 
-                    Queue queue = MyApp.Locator.QueuesViewModel.QueueDictionary.ValueOf(e.Queue, log);
+                    Queue queue = RA.L.QueuesViewModel.QueueDictionary.ValueOf(e.Queue, log);
                     if (queue != null)
                     {
                         queue.Remove(e);
@@ -118,7 +118,7 @@ namespace WELVANOR.Models
                 {
                     QueueMemberUpdatedEvent asteriskQueueMemberUpdatedEvent = (QueueMemberUpdatedEvent)asteriskEvent;
 
-                    Queue queue = MyApp.Locator.QueuesViewModel.QueueDictionary.ValueOf(asteriskQueueMemberUpdatedEvent.Queue, log);
+                    Queue queue = RA.L.QueuesViewModel.QueueDictionary.ValueOf(asteriskQueueMemberUpdatedEvent.Queue, log);
                     if (queue != null)
                     {
                         queue.Update(asteriskQueueMemberUpdatedEvent);
@@ -128,7 +128,7 @@ namespace WELVANOR.Models
                 {
                     QueueStatusEvent e = (QueueStatusEvent)asteriskEvent;
 
-                    Queue queue = MyApp.Locator.QueuesViewModel.QueueDictionary.ValueOf(e.Queue, log);
+                    Queue queue = RA.L.QueuesViewModel.QueueDictionary.ValueOf(e.Queue, log);
                     if (queue != null)
                     {
                         queue.QueueStatusEvent = e;
@@ -139,7 +139,7 @@ namespace WELVANOR.Models
                 {
                     DNDOffEvent e = (DNDOffEvent)asteriskEvent;
 
-                    Mivonixem mivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
+                    Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
                     if (mivonixem != null)
                     {
                         // Turning DND off always sets Online, overriding Paused or any call state
@@ -150,28 +150,28 @@ namespace WELVANOR.Models
 
                     // DND changes the per-state totals, so the queue counts are recomputed after
                     // the item state is set.
-                    MyApp.Locator.QueuesViewModel.RefreshStatesCount();
-                    MyApp.Locator.PhonesActivityViewModel.Update(e.Extension, e, mivonixem);
+                    RA.L.QueuesViewModel.RefreshStatesCount();
+                    RA.L.PhonesActivityViewModel.Update(e.Extension, e, mivonixem);
                 }
                 else if (castable == typeof(DNDOnEvent))
                 {
                     DNDOnEvent e = (DNDOnEvent)asteriskEvent;
 
-                    Mivonixem mivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
+                    Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
                     if (mivonixem != null)
                     {
                         mivonixem.State = MivonixemState.DND;
                         mivonixem.PreviousAsteriskEvent = e;
                     }
 
-                    MyApp.Locator.QueuesViewModel.RefreshStatesCount();
-                    MyApp.Locator.PhonesActivityViewModel.Update(e.Extension, e, mivonixem);
+                    RA.L.QueuesViewModel.RefreshStatesCount();
+                    RA.L.PhonesActivityViewModel.Update(e.Extension, e, mivonixem);
                 }
                 else if (castable == typeof(CfwdOffEvent))
                 {
                     CfwdOffEvent e = (CfwdOffEvent)asteriskEvent;
 
-                    Mivonixem mivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
+                    Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
                     if (mivonixem != null)
                     {
                         mivonixem.CfwdValue = null;
@@ -181,7 +181,7 @@ namespace WELVANOR.Models
                 {
                     CfwdOnEvent e = (CfwdOnEvent)asteriskEvent;
 
-                    Mivonixem mivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
+                    Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
                     if (mivonixem != null)
                     {
                         mivonixem.CfwdValue = e.Value;
@@ -191,7 +191,7 @@ namespace WELVANOR.Models
                 {
                     DualOffEvent e = (DualOffEvent)asteriskEvent;
 
-                    Mivonixem mivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
+                    Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
                     if (mivonixem != null)
                     {
                         mivonixem.DualCallValue = null;
@@ -201,7 +201,7 @@ namespace WELVANOR.Models
                 {
                     DualOnEvent e = (DualOnEvent)asteriskEvent;
 
-                    Mivonixem mivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
+                    Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
                     if (mivonixem != null)
                     {
                         mivonixem.DualCallValue = e.Value;
@@ -211,7 +211,7 @@ namespace WELVANOR.Models
                 {
                     NOCOffEvent e = (NOCOffEvent)asteriskEvent;
 
-                    Mivonixem mivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
+                    Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
                     if (mivonixem != null)
                     {
                         // Only the remembered event is cleared; the state is left as it was.
@@ -222,7 +222,7 @@ namespace WELVANOR.Models
                 {
                     NOCOnEvent e = (NOCOnEvent)asteriskEvent;
 
-                    Mivonixem mivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
+                    Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
                     if (mivonixem != null)
                     {
                             mivonixem.PreviousAsteriskEvent = e;
@@ -232,7 +232,7 @@ namespace WELVANOR.Models
                 {
                     PauseOffEvent e = (PauseOffEvent)asteriskEvent;
 
-                    Mivonixem mivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
+                    Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
                     // Pause is ignored while the item is in DND, so DND keeps priority over pause
                     // and unpause.
                     if (mivonixem != null && mivonixem.State != MivonixemState.DND)
@@ -241,13 +241,13 @@ namespace WELVANOR.Models
                         mivonixem.PreviousAsteriskEvent = e;
                     }
 
-                    MyApp.Locator.PhonesActivityViewModel.Update(e.Extension, e, mivonixem);
+                    RA.L.PhonesActivityViewModel.Update(e.Extension, e, mivonixem);
                 }
                 else if (castable == typeof(PauseOnEvent))
                 {
                     PauseOnEvent e = (PauseOnEvent)asteriskEvent;
 
-                    Mivonixem mivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
+                    Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
                     if (mivonixem != null && mivonixem.State != MivonixemState.DND)
                     {
                         mivonixem.State = MivonixemState.Paused;
@@ -255,7 +255,7 @@ namespace WELVANOR.Models
                     }
 
 
-                    MyApp.Locator.PhonesActivityViewModel.Update(e.Extension, e, mivonixem);
+                    RA.L.PhonesActivityViewModel.Update(e.Extension, e, mivonixem);
 
                 }
                 else if (castable == typeof(CallEvent))
@@ -266,17 +266,17 @@ namespace WELVANOR.Models
                     {
                         // For a call answered from a queue, ForeignID names the queue, which is
                         // marked Busy.
-                        Queue queue = MyApp.Locator.QueuesViewModel.QueueDictionary.ValueOf(e.ForeignID, log);
+                        Queue queue = RA.L.QueuesViewModel.QueueDictionary.ValueOf(e.ForeignID, log);
                         if (queue != null)
                         {
                             queue.QueueState = QueueState.Busy;
                         }
                     }
 
-                    Mivonixem mivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
+                    Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
                     // The other party is looked up without the logger, since it is often an
                     // outside number with no contact.
-                    Mivonixem mivonixem2 = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.OtherNumber);
+                    Mivonixem mivonixem2 = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.OtherNumber);
                     // Call types not listed in GetMivonixemState give Unknown.
                     MivonixemState state = GetMivonixemState(e.CallType);                   
 
@@ -287,22 +287,22 @@ namespace WELVANOR.Models
                         mivonixem.PreviousAsteriskEvent = e;
                     }
 
-                    MyApp.Locator.QueuesViewModel.RefreshStatesCount();
+                    RA.L.QueuesViewModel.RefreshStatesCount();
 
                     // Transfer tracking runs only when the transfer operation is allowed.
-                    if (MyApp.AllowedOperations.HasTransfer)
+                    if (RA.AllowedOperations.HasTransfer)
                     {
-                        MyApp.Locator.TransfercallHandler.TrackCallEvent(e, mivonixem, mivonixem2);
+                        RA.L.TransfercallHandler.TrackCallEvent(e, mivonixem, mivonixem2);
                     }
 
-                    MyApp.Locator.PhonesActivityViewModel.Update(e.Extension, e, mivonixem, mivonixem2, e.Name, e.Extension, e.OtherName, e.OtherNumber);
+                    RA.L.PhonesActivityViewModel.Update(e.Extension, e, mivonixem, mivonixem2, e.Name, e.Extension, e.OtherName, e.OtherNumber);
                 }
                 else if (castable == typeof(EndEvent))
                 {
                     EndEvent e = (EndEvent)asteriskEvent;
 
-                    Mivonixem mivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
-                    Mivonixem mivonixem2 = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.OtherNumber);
+                    Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
+                    Mivonixem mivonixem2 = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.OtherNumber);
 
                     if (mivonixem != null)
                     {
@@ -317,20 +317,20 @@ namespace WELVANOR.Models
                         }
                     }
 
-                    MyApp.Locator.QueuesViewModel.RefreshStatesCount();
+                    RA.L.QueuesViewModel.RefreshStatesCount();
 
-                    if (MyApp.AllowedOperations.HasTransfer)
+                    if (RA.AllowedOperations.HasTransfer)
                     {
-                        MyApp.Locator.TransfercallHandler.TrackEndEvent(e, mivonixem, mivonixem2);
+                        RA.L.TransfercallHandler.TrackEndEvent(e, mivonixem, mivonixem2);
                     }
 
-                    MyApp.Locator.PhonesActivityViewModel.Update(e.Extension, e, mivonixem);
+                    RA.L.PhonesActivityViewModel.Update(e.Extension, e, mivonixem);
                 }
                 else if (castable == typeof(PeerStateEvent))
                 {
                     PeerStateEvent e = (PeerStateEvent)asteriskEvent;
 
-                    Mivonixem mivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
+                    Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
                     if (mivonixem != null)
                     {
                         switch (e.State)
@@ -351,8 +351,8 @@ namespace WELVANOR.Models
                                 break;
                         }
                     }
-                    MyApp.Locator.QueuesViewModel.RefreshStatesCount();
-                    MyApp.Locator.PhonesActivityViewModel.Update(e.Extension, e, mivonixem);
+                    RA.L.QueuesViewModel.RefreshStatesCount();
+                    RA.L.PhonesActivityViewModel.Update(e.Extension, e, mivonixem);
                 }
                else if (castable == typeof(HoldOffEvent))
                 {
@@ -370,9 +370,9 @@ namespace WELVANOR.Models
 
             // Sent even when no CompleteStateEndEvent arrived in this batch, so waiting code is
             // not left blocked.
-            if (MyApp.AppInitializer.IsAsteriskInitializing)
+            if (RA.A.IsAsteriskInitializing)
             {
-                MessagingCenter.Send(MyApp.AppInitializer, MessagingCenterHelper.AsteriskInitialized);
+                MessagingCenter.Send(RA.A, MessagingCenterHelper.AsteriskInitialized);
             }
 
             log.Info(" Handled events:\n" + String.Join("\n", HandledEventLog.ToArray()));

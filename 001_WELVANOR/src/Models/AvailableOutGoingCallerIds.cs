@@ -1,5 +1,4 @@
 using WELVANOR.Services;
-using WELVANOR.Views.Utils;
 using Newtonsoft.Json.Linq;
 using System;
 using Xamarin.Forms;

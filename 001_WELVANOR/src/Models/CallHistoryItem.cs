@@ -53,17 +53,17 @@ namespace WELVANOR.Models
                 // until a new instance is created.
                 if (formattedstarttime == null)
                 {
-                    if (MyApp.DT.IsEqualByDay(Starttime, DateTime.Today))
+                    if (RA.DT.IsEqualByDay(Starttime, DateTime.Today))
                     {
                         formattedstarttime = AppResources.Today;
                     }
-                    else if (MyApp.DT.IsEqualByDay(Starttime, DateTime.Today.AddDays(-1)))
+                    else if (RA.DT.IsEqualByDay(Starttime, DateTime.Today.AddDays(-1)))
                     {
                         formattedstarttime = AppResources.Yesterday;
                     }
                     else
                     {
-                        formattedstarttime = MyApp.DT.GetDateBySettings(Starttime);
+                        formattedstarttime = RA.DT.GetDateBySettings(Starttime);
                     }
                 }
                 
@@ -79,17 +79,17 @@ namespace WELVANOR.Models
                 // Cached like the start label; it does not change when the date rolls over.
                 if (formattedendtime == null)
                 {
-                    if (MyApp.DT.IsEqualByDay(Endtime, DateTime.Today))
+                    if (RA.DT.IsEqualByDay(Endtime, DateTime.Today))
                     {
                         formattedendtime = AppResources.Today;
                     }
-                    else if (MyApp.DT.IsEqualByDay(Endtime, DateTime.Today.AddDays(-1)))
+                    else if (RA.DT.IsEqualByDay(Endtime, DateTime.Today.AddDays(-1)))
                     {
                         formattedendtime = AppResources.Yesterday;
                     }
                     else
                     {
-                        formattedendtime = MyApp.DT.GetDateBySettings(Endtime);
+                        formattedendtime = RA.DT.GetDateBySettings(Endtime);
                     }                    
                 }
 
@@ -142,7 +142,7 @@ namespace WELVANOR.Models
                 }
 
                 OtherNumber = From;
-                OtherMivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(From);
+                OtherMivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(From);
                 OtherMivonixemTitle = From + " " + FromSubscriber;
             }
             else if (PhonesNumbers.Numbers.Any(x => x == From))
@@ -161,7 +161,7 @@ namespace WELVANOR.Models
                 }
 
                 OtherNumber = To;
-                OtherMivonixem = MyApp.Locator.ContactsViewModel.Contacts.FindMivonixem(To);
+                OtherMivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(To);
                 OtherMivonixemTitle = To + " " + ToSubscriber;
             }
 

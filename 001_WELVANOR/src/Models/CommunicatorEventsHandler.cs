@@ -32,10 +32,10 @@ namespace WELVANOR.Models
                     // unmatched name is counted as missed and skipped.
                     Type interpretedType = Type.GetType(typeof(BaseModel).Namespace + "." + type);
                     if (interpretedType == null) {
-                        AsteriskEventsHandler.AddLogEvent(MissedEventLog, type);
+                        AsteriskEventsHandler.AddLogEvent(MissedEventLog, type, 1);
                         continue;
                     }
-                    AsteriskEventsHandler.AddLogEvent(HandledEventLog, type);
+                    AsteriskEventsHandler.AddLogEvent(HandledEventLog, type, 1);
 
                     // Every known type is deserialized for logging, though only employee state
                     // entries change any data.

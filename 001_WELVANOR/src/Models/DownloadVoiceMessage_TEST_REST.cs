@@ -20,6 +20,11 @@ namespace WELVANOR.Models
             Message = message;
         }
 
+        protected DownloadVoiceMessage_TEST_REST(BackendDataUri uri, VoiceMessage message) : base(uri)
+        {
+            Message = message;
+        }
+
         public VoiceMessage Message { get; }
 
         public async Task<DataResponseResult> Request()

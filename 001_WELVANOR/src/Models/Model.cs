@@ -50,7 +50,7 @@ namespace WELVANOR.Models
         {
             // Exceptions from the HTTP call itself are not caught in this method and reach the
             // caller.
-            var r = await ServiceApi.HttpRequestAsync(BackendDataUri, httpMethod, dataContent,userAuth);
+            var r = await HttpRequestAsync(BackendDataUri, httpMethod, dataContent,userAuth);
             // A parse or mapping failure is logged and reported but not rethrown. DataModel then
             // keeps its earlier value, which is default(T) on the first call.
             try

@@ -1,7 +1,6 @@
 using WELVANOR.Helpers;
 using WELVANOR.Resx;
 using WELVANOR.Services;
-using WELVANOR.Views.Utils;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;

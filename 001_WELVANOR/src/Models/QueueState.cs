@@ -7,6 +7,7 @@ namespace WELVANOR.Models
 	{
 		Available,
 		Busy,
-		Offline
+		Offline,
+		Disable
 	}
 }

@@ -1,7 +1,8 @@
 namespace WELVANOR.Models
 {
 	/// <summary>
-	/// EstablishingCall is zero; values 1 and 2 are unused.
+	/// EstablishingCall is zero. RingingCall and ComingCall name the establishing call, Speaking
+	/// the normal one.
 	/// </summary>
 	public enum SpeakingEnum
 	{
@@ -9,6 +10,11 @@ namespace WELVANOR.Models
 		UnknownSpeaking = 3,
 		NormalSpeaking = 4,
 		QueueSpeaking = 5,
-		ConferenceSpeaking = 6
+		ConferenceSpeaking = 6,
+		QueueRinging = 1,
+		DialingReceived = 2,
+		RingingCall = EstablishingCall,
+		ComingCall = EstablishingCall,
+		Speaking = NormalSpeaking
 	}
 }

@@ -1,4 +1,3 @@
-using WELVANOR.Core.RESTApi.Api;
 
 namespace WELVANOR.Partners
 {

@@ -36,7 +36,7 @@ namespace WELVANOR.Partners
 		/// </summary>
 		public void Init()
 		{
-			CurrentAppiedTheme = Settings.ThemeOption == Theme.Default ? GetDeviceDefaultTheme() : Settings.ThemeOption;   
+			CurrentAppiedTheme = Settings.ThemeOption == Theme.DeviceDefault ? GetDeviceDefaultTheme() : Settings.ThemeOption;   
 			LightTheme = PartnerProfile.I.GetLightTheme();
 			DarkTheme = PartnerProfile.I.GetDarkTheme();
 		}
@@ -46,7 +46,7 @@ namespace WELVANOR.Partners
 			var applicationResource = Xamarin.Forms.Application.Current.Resources;
 			ResourceDictionary targetResource = null;
 			// Default is resolved so only Light or Dark reach the switch below.
-			var themeToApply = theme == Theme.Default ? GetDeviceDefaultTheme() : theme;
+			var themeToApply = theme == Theme.DeviceDefault ? GetDeviceDefaultTheme() : theme;
 			switch (themeToApply)
 			{
 				case Theme.Light:
@@ -173,7 +173,7 @@ namespace WELVANOR.Partners
 		public bool IsOppositeThemeApplied(Theme? themeOption = null)
 		{
 			var theme = themeOption ?? Settings.ThemeOption;
-			if (theme == Theme.Default)
+			if (theme == Theme.DeviceDefault)
 			{
 				return false;
 			}

@@ -1,8 +1,5 @@
 using System;
 using WELVANOR.Models;
-using WELVANOR.Pages.CallHistoryPage.ViewCell;
-using WELVANOR.Pages.Calls;
-using WELVANOR.ViewModels.Profiles;
 using Xamarin.Forms;
 
 namespace WELVANOR.Services
@@ -280,14 +277,14 @@ namespace WELVANOR.Services
 
 
         /// <summary>
-        /// The voicemail methods use a fixed absolute host, so changing REST_API_SERVER does not
-        /// affect them.
+        /// The voicemail methods use their own base (Settings.VoicemailApiBase), so changing
+        /// REST_API_SERVER does not affect them.
         /// </summary>
         public BackendDataUri GetUriOfVoiceMailboxes()
         {
             return new BackendDataUri()
             {
-                Uri = "https://api.telephony.example/api/Voicemail/v1/GetMailboxes",
+                Uri = $"{Helpers.Settings.VoicemailApiBase}GetMailboxes",
                 LogDataType = "GetMailboxes"
             };
         }
@@ -296,7 +293,7 @@ namespace WELVANOR.Services
         {
             return new BackendDataUri()
             {
-                Uri = $"https://api.telephony.example/api/Voicemail/v1/GetMessages?company={companyId}&mailbox={mailboxId}",
+                Uri = $"{Helpers.Settings.VoicemailApiBase}GetMessages?company={companyId}&mailbox={mailboxId}",
                 LogDataType = "GetMessages"
             };
         }
@@ -318,7 +315,7 @@ namespace WELVANOR.Services
         {
             return new BackendDataUri()
             {
-                Uri = $"https://api.telephony.example/api/Voicemail/v1/DownloadMessage?mailbox=" +
+                Uri = $"{Helpers.Settings.VoicemailApiBase}DownloadMessage?mailbox=" +
                                                    $"{mailboxId}&msgid={messageId}",
                 LogDataType = "DownloadMessage"
             };
@@ -332,7 +329,7 @@ namespace WELVANOR.Services
         {
             return new BackendDataUri()
             {
-                Uri = $"https://api.telephony.example/api/Voicemail/v1/DeleteMessage?company={companyId}" +
+                Uri = $"{Helpers.Settings.VoicemailApiBase}DeleteMessage?company={companyId}" +
                                                         $"&mailbox={mailboxId}&msgid={messageId}",
                 LogDataType = "DeleteMessage"
             };

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace WELVANOR.Templates {
     [global::Xamarin.Forms.Xaml.XamlCompilation(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Templates/ContactDetails/CalendarEventRowTemplate.xaml")]
     public partial class CalendarEventRowTemplate : global::Xamarin.Forms.StackLayout {
         
         public CalendarEventRowTemplate() {

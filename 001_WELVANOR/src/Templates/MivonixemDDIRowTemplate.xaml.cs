@@ -1,6 +1,6 @@
 namespace WELVANOR.Templates
 {
-    using RA.Commands;
+    using static WELVANOR.RA;
     using WELVANOR.Helpers;
     using WELVANOR.Models;
     using WELVANOR.ViewModels;
@@ -22,7 +22,7 @@ namespace WELVANOR.Templates
             // formatted by NumberHelper before the direct call is placed.
             if (!string.IsNullOrEmpty(item.Number))
             {
-                PlaceDirectPhoneCallCommand.Execute(NumberHelper.FormatNumber(item.Number));
+                Commands.PlaceDirectPhoneCallCommand.Execute(NumberHelper.FormatNumber(item.Number));
             }
         }
     }

@@ -1,5 +1,5 @@
 using WELVANOR.ExtendedControls;
-using RA.Commands;
+using static WELVANOR.RA;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -21,7 +21,7 @@ namespace WELVANOR.Templates
             if (!string.IsNullOrEmpty(number))
             {
                 // Empty or null extension skips dialing.
-                PlaceDirectPhoneCallCommand.Execute(number);
+                Commands.PlaceDirectPhoneCallCommand.Execute(number);
             }
         }
 

@@ -3,8 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using WELVANOR.Models;
 using WELVANOR.Views;
-using RA = WELVANOR.Core.Services.RoutingService;
-using Resx;
 using WELVANOR.ExtendedControls;
 
 namespace WELVANOR.Templates

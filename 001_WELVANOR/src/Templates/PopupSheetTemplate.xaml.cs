@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using WELVANOR.Core.Utils;
 using WELVANOR.ExtendedControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -4,7 +4,6 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using UICalendar = WELVANOR.Helpers.UI.Calendar;
 
 namespace WELVANOR.Templates
 {

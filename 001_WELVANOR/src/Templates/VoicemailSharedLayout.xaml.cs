@@ -1,7 +1,6 @@
 using WELVANOR.Converters;
 using WELVANOR.ViewModels;
 
-using Microsoft.AppCenter.Analytics;
 
 
 using Xamarin.Essentials;

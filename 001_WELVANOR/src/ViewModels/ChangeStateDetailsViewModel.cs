@@ -6,7 +6,6 @@ using System.Windows.Input;
 using WELVANOR.Models;
 using WELVANOR.Resx;
 using WELVANOR.Services;
-using WELVANOR.ViewModels.Abstractions;
 using Xamarin.Forms;
 
 namespace WELVANOR.ViewModels

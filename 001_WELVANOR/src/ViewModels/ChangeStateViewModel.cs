@@ -6,7 +6,6 @@ using System.Windows.Input;
 using WELVANOR.Helpers;
 using WELVANOR.Models;
 using WELVANOR.Services;
-using WELVANOR.ViewModels.Abstractions;
 using WELVANOR.Views;
 using Xamarin.Forms;
 

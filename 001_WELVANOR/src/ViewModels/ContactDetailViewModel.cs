@@ -1,7 +1,6 @@
 using WELVANOR.Helpers;
 using WELVANOR.Models;
 using WELVANOR.Services;
-using Microsoft.AppCenter.Analytics;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -4,7 +4,7 @@ using WELVANOR.Resx;
 using WELVANOR.Services;
 using WELVANOR.Views;
 using Newtonsoft.Json;
-using RA;
+using static WELVANOR.RA;
 using System;
 using System.Collections;
 using System.Collections.Generic;

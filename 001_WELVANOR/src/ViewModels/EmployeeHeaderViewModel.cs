@@ -77,7 +77,7 @@ namespace WELVANOR.ViewModels
 				// from the file every time.
 				ImageSource smallImgSource = ImageSource.FromStream(() => { return file.GetStream(); });
 
-				Contact.ImageUri = new ImageUri(isindicator: false) { ImageSource = smallImgSource };
+				Contact.ImageUri = new ImageUri(isdefault: false) { ImageSource = smallImgSource };
 
 				RA.TrackEvent("TakePhoto");
 
@@ -130,7 +130,7 @@ namespace WELVANOR.ViewModels
 
 				ImageSource smallImgSource = ImageSource.FromStream(() => { return file.GetStream(); });
 
-				Contact.ImageUri = new ImageUri(isindicator: false) { ImageSource = smallImgSource };
+				Contact.ImageUri = new ImageUri(isdefault: false) { ImageSource = smallImgSource };
 
 				RA.TrackEvent("PickPhoto");
 
@@ -210,7 +210,7 @@ namespace WELVANOR.ViewModels
 				{
 					// The default image is shown only after the server confirms the delete; on
 					// failure the current photo stays.
-					Contact.ImageUri = new ImageUri(isindicator: false) { IsDefault = true, ImageSource = TextHelper.DefaultImageUri };
+					Contact.ImageUri = new ImageUri(isdefault: false) { IsDefault = true, ImageSource = TextHelper.DefaultImageUri };
 
 					RA.T.Show(AppResources.PhotoDeletedSuccessfully);
 				}

@@ -2,12 +2,9 @@ using System;
 using System.Windows.Input;
 using WELVANOR.Helpers;
 using WELVANOR.Models;
-using WELVANOR.Popups.ViewModels;
-using WELVANOR.Popups.Views;
 using WELVANOR.Services;
 using WELVANOR.ViewModels;
 using WELVANOR.Views;
-using WELVANOR.Views.Popups;
 using Xamarin.Forms;
 
 namespace WELVANOR.ViewModels

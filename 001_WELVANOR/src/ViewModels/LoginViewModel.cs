@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using WELVANOR.Helpers;
 using WELVANOR.Models;
-using WELVANOR.Popups.Views;
 using WELVANOR.Validations;
 using WELVANOR.Validations.Rules;
 using Xamarin.Forms;

@@ -9,9 +9,7 @@ using WELVANOR.Models;
 using WELVANOR.Services;
 using WELVANOR.Validations;
 using WELVANOR.Validations.Rules;
-using ImageCircle.Forms.Plugin.Abstractions;
 using Xamarin.Forms;
-using WELVANOR.ToolBox;
 using WELVANOR.Resx;
 
 namespace WELVANOR.ViewModels

@@ -2,7 +2,7 @@ using WELVANOR.Helpers;
 using WELVANOR.Models;
 using WELVANOR.Resx;
 using WELVANOR.Services;
-using RA;
+using static WELVANOR.RA;
 using System;
 using System.Net.Http.Headers;
 using System.Windows.Input;

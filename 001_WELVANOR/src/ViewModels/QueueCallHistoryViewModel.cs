@@ -4,6 +4,7 @@ using WELVANOR.Resx;
 using WELVANOR.Services;
 using System;
 using System.Collections;
+using Queue = WELVANOR.Models.Queue;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

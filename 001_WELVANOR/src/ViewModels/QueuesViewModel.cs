@@ -3,6 +3,7 @@ using WELVANOR.Models;
 using WELVANOR.Views;
 using System;
 using System.Collections;
+using Queue = WELVANOR.Models.Queue;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;

@@ -1,5 +1,6 @@
 using WELVANOR.Models;
 using System.Collections;
+using Queue = WELVANOR.Models.Queue;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;

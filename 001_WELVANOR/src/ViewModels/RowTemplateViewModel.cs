@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using WELVANOR.Helpers;
-using WELVANOR.ViewModels.Abstractions;
 using Xamarin.Forms;
 
 namespace WELVANOR.ViewModels

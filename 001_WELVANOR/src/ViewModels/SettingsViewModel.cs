@@ -1,4 +1,3 @@
-using WELVANOR.ViewModels.Abstractions;
 
 namespace WELVANOR.ViewModels
 {

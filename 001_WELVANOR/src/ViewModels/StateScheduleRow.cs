@@ -4,7 +4,6 @@ using WELVANOR.Helpers;
 using WELVANOR.Models;
 using WELVANOR.Resx;
 using WELVANOR.Services;
-using WELVANOR.ViewModels.Abstractions;
 using Xamarin.Forms;
 
 namespace WELVANOR.ViewModels

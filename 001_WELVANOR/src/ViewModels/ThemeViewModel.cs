@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using WELVANOR.Helpers;
 using WELVANOR.Main;
-using WELVANOR.ViewModels.Abstractions;
 using System.Windows.Input;
 using WELVANOR.Models;
 using Xamarin.Forms;

@@ -1,4 +1,4 @@
-using RA;
+using static WELVANOR.RA;
 using WELVANOR.Core.Services.Audio.PlayList;
 using WELVANOR.Core.Services.Audio.PlayList.Events;
 using WELVANOR.Core.Services.Audio.PlayList.Factories;
@@ -341,8 +341,7 @@ namespace WELVANOR.ViewModels
             var playingVoiceMsg = Collection.FirstOrDefault(item => item.ID == e.Id);
             if (playingVoiceMsg != null)
             {
-                if (e.NewState == AudioPlaybackState.Completed ||
-                            e.NewState == AudioPlaybackState.Stopped)
+                if (e.NewState == AudioPlaybackState.Stopped)
                     playingVoiceMsg.IsPlaying = false;
                 else if (e.NewState == AudioPlaybackState.Playing)
                     playingVoiceMsg.IsPlaying = true;

@@ -3,13 +3,15 @@ using WELVANOR.ExtendedControls;
 using WELVANOR.Models;
 using WELVANOR.Templates;
 using Xamarin.Forms;
-using WELVANOR.CustomRenderers;
 using WELVANOR.Helpers;
 
 namespace WELVANOR.Views
 {
     public partial class ContactDetailPage : BasePage
     {
+        StackLayout emailArea, ddiArea;
+        TodayCalendarTemplate todayCalendar;
+
         /// <summary>
         /// Builds the whole page in code; the view model is created here, so bindings set
         /// afterwards resolve against it.
@@ -46,7 +48,7 @@ namespace WELVANOR.Views
                 new Thickness(20, 0, 20, 0),
                 "Deskphone",
                 "Extension",
-                new DataTemplate(LoadExtensionItemView),
+                extensionRowTemplate,
                 new Thickness(20, 4, 20, 0)));
 
             content.Children.Add(CreatePhoneSection(
@@ -55,7 +57,7 @@ namespace WELVANOR.Views
                 new Thickness(20, 0, 20, 0),
                 "Mobile",
                 "NumberExtension",
-                new DataTemplate(LoadMobileItemView),
+                numberRowTemplate,
                 new Thickness(20, 4, 20, 0)));
 
             emailArea = CreatePhoneSection(
@@ -64,7 +66,7 @@ namespace WELVANOR.Views
                 new Thickness(0, 0, 20, 0),
                 "Email",
                 null,
-                new DataTemplate(LoadEmailItemView),
+                emailRowTemplate,
                 new Thickness(0, 4, 20, 0));
             content.Children.Add(emailArea);
 
@@ -74,7 +76,7 @@ namespace WELVANOR.Views
                 new Thickness(20, 0, 0, 0),
                 "Landline",
                 "Number",
-                new DataTemplate(LoadDdiItemView),
+                ddiRowTemplate,
                 new Thickness(20, 0, 20, 0));
             content.Children.Add(ddiArea);
 
@@ -121,7 +123,7 @@ namespace WELVANOR.Views
             };
             calendarEvents.SetBinding(ExtendedItemsView<CalendarEvent>.ItemsSourceProperty, new Binding("CalendarItemsSource"));
             calendarEvents.SeparatorVisibility = SeparatorVisibility.Default;
-            calendarEvents.SetValue(ExtendedItemsView<CalendarEvent>.ItemTemplateProperty, new DataTemplate(LoadCalendarEventView));
+            calendarEvents.SetValue(ExtendedItemsView<CalendarEvent>.ItemTemplateProperty, calendarEventRowTemplate);
             content.Children.Add(calendarEvents);
 
             var noCalendarLabel = new Label

@@ -13,45 +13,7 @@ namespace WELVANOR.Views
             InitializeComponent();
             // Without an argument, the currently selected contact is shown.
             contact = contact ?? RA.L.ContactsViewModel.CurrentSelectedContact;
-            var vm = BindingContext as ContactDetailViewModel;
-            Device.BeginInvokeOnMainThread(() =>
-            {
-                // A null phone list also hides the dialing options, because the lifted comparison
-                // with null is false; they show only with two or more numbers.
-                ddiArea.IsVisible = contact.ListContactPhones?.Count > 1;
-
-                if (contact.ListContactEmail?.Count > 0)
-                {
-                    var cont = 0;
-                    emailArea.IsVisible = true;
-                    foreach (var itm in contact.ContactEmailNameArea.Split(';'))
-                    {
-                        // Empty segments are skipped, so "a;;b;" yields two buttons.
-                        if (string.IsNullOrEmpty(itm))
-                            continue;
-
-                        cont++;
-                        // The shared e-mail button is revealed once, on the first non-empty entry.
-                        if (cont == 1)
-                            btnEmailAtCurrentContact.IsVisible = true;
-
-                        var btn = new Button
-                                  {
-                                      VerticalOptions = LayoutOptions.CenterAndExpand,
-                                      HorizontalOptions = LayoutOptions.CenterAndExpand,
-                                      Style = (Style) Application.Current.Resources[Constants.CurrentResoruceName].FindResource("TransparentButton"),
-                                      Text = itm,
-                                      Command = LyfeCycleViewModel.Current.NavigateCommand,
-                                      CommandParameter = nameof(SendUserSMSPage),
-                                      ClassId = contact.UserId
-                                  };
-
-                        emailArea.Children.Add(btn);
-                    }
-                }
-
-                todayCalendar.IsVisible = contact.UserId.Equals(RA.L.SharedSettings.LastUser.ID);
-            });
+            _ = ((ContactDetailViewModel)BindingContext).Init(contact);
             RA.TrackEvent(nameof(ContactDetailPage), null);
         }
 

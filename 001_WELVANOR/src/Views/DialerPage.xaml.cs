@@ -12,6 +12,16 @@ namespace WELVANOR.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DialerPage : BasePage
     {
+        Grid mainGrid;
+        Label dialledNumberLabel, dailledNameLabel;
+        Button button00, button01, button02, button03, button04, button05, button06, button07, button08, button09;
+        ExtendedButton buttonCo, buttonCa;
+
+        public DialerPage()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// The page resources must be added before any FindStaticResource call that needs them,
         /// because "digitButtonStyle" and "phoneDesc" are looked up later in this method.

@@ -1,7 +1,6 @@
 using WELVANOR.Behaviors;
 using WELVANOR.Resx;
 using WELVANOR.ViewModels;
-using Plugin.Logger.Abstractions;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

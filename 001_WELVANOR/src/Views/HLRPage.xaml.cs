@@ -16,6 +16,9 @@ namespace WELVANOR.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HLRPage : BasePage
     {
+        BackToolbarTemplate backtoolbar;
+        ActivityIndicator spinner;
+
         public HLRPage()
         {
             InitializeComponent ();

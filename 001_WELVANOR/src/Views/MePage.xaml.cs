@@ -10,5 +10,9 @@ namespace WELVANOR.Views
     /// </summary>
     public partial class MePage : BasePage
     {
+        public MePage()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -9,13 +9,13 @@ namespace WELVANOR.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OutgoingCallerIDPlanPage : BasePage
     {
-        public OutgoingCallerIDPlanPage(OutgoingCallerIDPlanViewModel viewModel)
+        public OutgoingCallerIDPlanPage(Models.OutgoingCallerIDSchedule schedule)
         {
             InitializeComponent();
 
-            // Must follow InitializeComponent, which sets the XAML-declared view model; this
-            // replaces it with the injected one.
-            BindingContext = viewModel;
+            // Must follow InitializeComponent, which sets the XAML-declared view model; a null
+            // schedule starts a new plan.
+            ((OutgoingCallerIDPlanViewModel)BindingContext).Init(schedule);
         }
     }
 }

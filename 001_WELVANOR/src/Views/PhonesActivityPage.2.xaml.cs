@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 
 using WELVANOR.Helpers;
-using WELVANOR.Core.Models.View;
 using System.Linq;
-using WELVANOR.Core.Models;
-using WELVANOR.Extensions;
 using WELVANOR.ExtendedControls;
 using WELVANOR.Templates;
 
@@ -17,11 +14,6 @@ namespace WELVANOR.Views
         ListView listview;
         ActivityIndicator spinner;
         PopupSheetTemplate popupSheet;
-
-        public PhonesActivityPage()
-        {
-            InitializeComponent();
-        }
 
         void InitializeComponent()
         {
@@ -121,7 +113,7 @@ namespace WELVANOR.Views
             {
                 HasUnevenRows = true,
                 Header = header,
-                ItemTemplate = new DataTemplate(LoadItemTemplate)
+                ItemTemplate = new DataTemplate(CreatePhoneActivityCell)
             };
             listview.ItemSelected += Listview_ItemSelected;
             listview.ItemTapped += Listview_ItemTapped;
@@ -184,109 +176,6 @@ namespace WELVANOR.Views
         static string Translate(string key)
         {
             return (string)new TranslateExtension { Text = key }.ProvideValue(null);
-        }
-
-        object FindStaticResource(string key)
-        {
-            // The page's own dictionary is searched first, so a page-level key hides an
-            // application-level key of the same name. A key found in neither gives null.
-            if (Resources != null && Resources.TryGetValue(key, out var value)) return value;
-            if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value)) return value;
-            return null;
-        }
-
-        async void TapRecognizer_Tapped(object sender, System.EventArgs e)
-        {
-            // Every selection flag is cleared before the list is emptied, so no stale highlight
-            // remains on items that come back after the reload.
-            for (var i = 0; i < (ViewModel as IPhonesActivityModel).Items.Count; i++) (ViewModel as IPhonesActivityModel).Items[i].IsSelected = false;
-
-            (ViewModel as IPhonesActivityModel).Items.Clear();
-            // The spinner is shown for the whole await and hidden again after it. An exception
-            // from the load skips the hide, because nothing here catches it.
-            spinner.IsRunning = true;
-            spinner.IsVisible = true;
-
-            await (ViewModel as IPhonesActivityModel).LoadPhonesActivityView();
-
-            spinner.IsRunning = false;
-            spinner.IsVisible = false;
-        }
-
-        async void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
-        {
-            for (var i = 0; i < (ViewModel as IPhonesActivityModel).Items.Count; i++) (ViewModel as IPhonesActivityModel).Items[i].IsSelected = false;
-
-            // Trim means leading or trailing spaces alone never start a new filter.
-            var text = (sender as SearchBar).Text.Trim();
-            // The trimmed text is compared with FilterText, which the search bar is two-way bound
-            // to. When the binding has already pushed the same value, the filter call and the
-            // spinner are skipped.
-            if (text == (ViewModel as IPhonesActivityModel).FilterText) return;
-
-            spinner.IsRunning = true;
-            spinner.IsVisible = true;
-
-            await (ViewModel as IPhonesActivityModel).FilterPhonesActivitys(text);
-
-            spinner.IsRunning = false;
-            spinner.IsVisible = false;
-        }
-
-        public void Listview_ItemSelected(object sender, SelectedItemChangedEventArgs e)
-        {
-            for (var i = 0; i < (ViewModel as IPhonesActivityModel).Items.Count; i++) (ViewModel as IPhonesActivityModel).Items[i].IsSelected = false;
-
-            var phonesactivity = e.SelectedItem as PhonesActivity;
-            if (phonesactivity == null || (ViewModel as IPhonesActivityModel).Items.Count == 0) return;
-
-            if (phonesactivity != null)
-            {
-                // The "all" entry keeps its own selection flag. Every other entry is looked up by
-                // PhonesActivityID in Items, so the flag is set on the model's instance and not
-                // only on the row object.
-                if (phonesactivity.Name == LanguageStrings.TEXT_ALL_ASTERISK) phonesactivity.IsSelected = true;
-                else
-                {
-                    var phonesactivityitem = (ViewModel as IPhonesActivityModel).Items.Where(i => i.PhonesActivityID == phonesactivity.PhonesActivityID).FirstOrDefault();
-                    if (phonesactivityitem != null) phonesactivityitem.IsSelected = true;
-
-                    (sender as ListView).SelectedItem = null;
-                }
-            }
-        }
-
-        public void Listview_ItemTapped(object sender, ItemTappedEventArgs e)
-        {
-			for (var i = 0; i < (ViewModel as IPhonesActivityModel).Items.Count; i++) (ViewModel as IPhonesActivityModel).Items[i].IsSelected = false;
-
-            var phonesactivity = e.Item as PhonesActivity;
-            if (phonesactivity == null || (ViewModel as IPhonesActivityModel).Items.Count == 0) return;
-
-            if (phonesactivity != null)
-            {
-                if(phonesactivity.Name == LanguageStrings.TEXT_ALL_ASTERISK) phonesactivity.IsSelected = true;
-                else
-                {
-                    var phonesactivityitem = (ViewModel as IPhonesActivityModel).Items.Where(i => i.PhonesActivityID == phonesactivity.PhonesActivityID).FirstOrDefault();
-                    if (phonesactivityitem != null) phonesactivityitem.IsSelected = true;
-                }
-            }
-        }
-
-        async void ResetConnection_Clicked(object sender, EventArgs e)
-        {
-            (sender as Button).IsEnabled = false;
-
-            spinner.IsRunning = true;
-            spinner.IsVisible = true;
-
-            await (ViewModel as IPhonesActivityModel).ResetConnectionCode();
-
-            spinner.IsRunning = false;
-            spinner.IsVisible = false;
-
-            (sender as Button).IsEnabled = true;
         }
     }
 }

@@ -1,18 +1,13 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using WELVANOR.Models.DTOs;
 using WELVANOR.ViewModels;
 using WELVANOR;
-using WELVANOR.i18n;
-using WELVANOR.Events;
-using WELVANOR.Services.Interfaces;
 using WELVANOR.ExtendedControls;
 using WELVANOR.Templates;
 
 namespace WELVANOR.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PhonesActivityPage : BasePage
     {
         /// <summary>

@@ -1,7 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using RA;
+using static WELVANOR.RA;
 using WELVANOR.ViewModels;
 
 namespace WELVANOR.Views

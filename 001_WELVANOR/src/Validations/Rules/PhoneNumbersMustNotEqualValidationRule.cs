@@ -21,7 +21,7 @@ namespace WELVANOR.Validations.Rules
         {
             // The other number is read on every check, so it follows that field's current value.
             var phoneNumber = _phoneNumberFunc.Invoke();
-            var unFormattedValue = value.UnformatNumber();
+            var unFormattedValue = NumberHelper.UnformatNumber(value);
             if (String.Equals(phoneNumber, value, StringComparison.OrdinalIgnoreCase) || String.Equals(phoneNumber, unFormattedValue, StringComparison.OrdinalIgnoreCase))
             {
                 return false;

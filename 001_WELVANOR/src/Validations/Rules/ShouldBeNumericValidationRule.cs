@@ -13,7 +13,7 @@ namespace WELVANOR.Validations.Rules
         /// </summary>
         public override bool Check(string value)
         {
-            return value.IsNumeric();
+            return NumberHelper.IsNumeric(value);
         }
     }
 }

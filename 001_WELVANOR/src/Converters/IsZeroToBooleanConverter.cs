@@ -1,0 +1,16 @@
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace WELVANOR.Converters
+{
+    /// <summary>
+    /// True for zero or no number.
+    /// </summary>
+    public class IsZeroToBooleanConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => value == null || System.Convert.ToDouble(value) == 0;
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
+    }
+}

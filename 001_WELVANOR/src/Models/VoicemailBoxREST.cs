@@ -1,0 +1,9 @@
+namespace WELVANOR.Models
+{
+    public class VoicemailBoxREST : Model<VoicemailBox>
+    {
+        public VoicemailBoxREST() : base(RA.Uri.GetUriOfVoiceMailboxes())
+        {
+        }
+    }
+}

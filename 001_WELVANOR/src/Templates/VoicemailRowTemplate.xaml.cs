@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace WELVANOR.Templates
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class VoicemailRowTemplate : ViewCell
+    {
+        public VoicemailRowTemplate()
+        {
+            InitializeComponent();
+        }
+    }
+}

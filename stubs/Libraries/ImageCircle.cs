@@ -1,0 +1,17 @@
+// Stand-in for the ImageCircle.Forms.Plugin package (not served here): an Image with the bindable
+// properties the app sets; the host draws no pixels, so the circle clip is not made.
+using Xamarin.Forms;
+
+namespace ImageCircle.Forms.Plugin.Abstractions
+{
+    public class CircleImage : Image
+    {
+        public static readonly BindableProperty BorderColorProperty =
+            BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(CircleImage), Color.White);
+        public static readonly BindableProperty BorderThicknessProperty =
+            BindableProperty.Create(nameof(BorderThickness), typeof(float), typeof(CircleImage), 0f);
+
+        public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
+        public float BorderThickness { get => (float)GetValue(BorderThicknessProperty); set => SetValue(BorderThicknessProperty, value); }
+    }
+}
