@@ -388,6 +388,7 @@ namespace WELVANOR.Host
             switch (item?.Element)
             {
                 case Entry entry:
+                    entry.Text = "";
                     entry.Text = text;
                     entry.SendCompleted();
                     return $"typed into {field}";

@@ -65,7 +65,7 @@ namespace WELVANOR.Host
             return done.Task.GetAwaiter().GetResult();
         }
 
-        public T Invoke<T>(Func<T> func) => Invoke(() => Task.FromResult(func()));
+        public T Invoke<T>(Func<T> func) => IsCurrent ? func() : Invoke(() => Task.FromResult(func()));
 
         public void Invoke(Action action) => Invoke(() => { action(); return true; });
 

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using WELVANOR.Host;
 using WELVANOR.Server;
@@ -42,13 +43,26 @@ namespace WELVANOR.Tests
             Start();
         }
 
-        public void Start() => Host = HostApp.Start();
+        /// <summary>The app's process starts: its address singletons are built anew from the settings.</summary>
+        public void Start()
+        {
+            typeof(Services.Endpoint).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Services.BackendDataUri.instance = null;
+            Host = HostApp.Start();
+        }
 
         /// <summary>The app's process ends and starts again, keeping what it stored.</summary>
         public void Restart()
         {
             Host.Dispose();
             Start();
+        }
+
+        /// <summary>The server goes down and comes back on the same address, with its seed state.</summary>
+        public void RestartServer()
+        {
+            Server.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            Server = StandInServer.StartAsync(port).GetAwaiter().GetResult();
         }
 
         /// <summary>Types a command on the text screen and waits for the app to settle.</summary>
@@ -72,7 +86,7 @@ namespace WELVANOR.Tests
             while (!Run(condition))
             {
                 if (DateTime.UtcNow > end)
-                    throw new TimeoutException("condition not met; screen:\n" + Screen);
+                    throw new TimeoutException("condition not met; screen:\n" + Screen + "\nerrors:\n" + string.Join("\n", HostApp.Errors));
                 Thread.Sleep(50);
             }
         }

@@ -41,7 +41,7 @@ namespace WELVANOR.ViewModels
 			{
 				Settings.DefaultHostConnection = endpoint.Host;
 				RA.Uri.REST_API_SERVER = endpoint.RESTApiUrl;
-				RA.Commands.ResetWebSocketConnectionCommand.Execute(new object[] { this, false });
+				RA.Commands.ResetWebSocketConnectionCommand.Execute(this);
 
 				if (IsRESTApiManualUrl)
 				{
