@@ -424,7 +424,7 @@ namespace WELVANOR.Models {
         /// </summary>
         public bool HasOneMobileNumber {
             get {
-                return MivonixemsAsNumber.Count == 0;
+                return MivonixemsAsNumber.Count == 1;
             }
         }
 

@@ -144,7 +144,7 @@ namespace WELVANOR.Services
             BackendDataUri dataType = new BackendDataUri();
             // "%20" is an encoded space, so each date gets a midnight time: "D%2000:00:00" decodes
             // to "D 00:00:00". Dates are therefore passed without a time part.
-            dataType.Uri = REST_API_SERVER + "/email/" + email + "/CalendarEvent/?startTime=" + startDate + "%2000:00:00&endTime=" + endDate + "%2000:00:00";
+            dataType.Uri = REST_API_SERVER + "email/" + email + "/CalendarEvent/?startTime=" + startDate + "%2000:00:00&endTime=" + endDate + "%2000:00:00";
             dataType.LogDataType = "CalendarEvent";
             return dataType;
         }
