@@ -32,6 +32,8 @@ namespace WELVANOR.Host
     public sealed class HostApp : IDisposable
     {
         static readonly object bootGate = new object();
+        // MessagingCenter holds its subscribers weakly: this one lives as long as the process.
+        static readonly object subscriber = new object();
         static bool booted;
 
         public static UiThread Ui { get; private set; }
@@ -70,7 +72,6 @@ namespace WELVANOR.Host
                 Sms.Composing += message => Device.Add($"sms to {string.Join(", ", message.Recipients)}");
                 Share.Sharing += request => Device.Add($"share \"{request.Title}\": {request.File.FullPath} ({request.File.ContentType}, {new FileInfo(request.File.FullPath).Length} bytes)");
 
-                var subscriber = new object();
                 MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, "Xamarin.SendAlert", (page, args) => AddDialog(new Dialog
                 {
                     Kind = "alert", Title = args.Title, Message = args.Message,
