@@ -134,7 +134,9 @@ namespace WELVANOR.Host
                     if (e.PropertyName == nameof(Application.MainPage))
                     {
                         Navigation.Reset();
-                        Appear(host.App.MainPage);
+                        // The platform lays the new page out first: it appears after the code that set it.
+                        var page = host.App.MainPage;
+                        Ui.Post(() => { if (host.App.MainPage == page) Appear(page); });
                     }
                 };
                 Navigation.Reset();

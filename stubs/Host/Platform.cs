@@ -128,7 +128,7 @@ namespace WELVANOR.Host
     {
         readonly DeviceLog device;
         public HostToast(DeviceLog device) => this.device = device;
-        public void LongAlert(string message) => device.Add($"toast: {message}");
+        public void LongAlert(string message) => device.Add($"toast: {message} (long)");
         public void ShortAlert(string message) => device.Add($"toast: {message}");
     }
 

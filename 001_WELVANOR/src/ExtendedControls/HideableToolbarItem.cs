@@ -25,7 +25,9 @@ namespace WELVANOR.ExtendedControls
             set => SetValue(ParentPageProperty, value);
         }
 
-        void RefreshVisibility()
+        // A page's XAML adds the item to its toolbar after setting these properties, so the check
+        // waits until then (otherwise a page built with IsVisible already true lists it twice).
+        void RefreshVisibility() => Device.BeginInvokeOnMainThread(() =>
         {
             var items = ParentPage?.ToolbarItems;
             if (items == null)
@@ -34,6 +36,6 @@ namespace WELVANOR.ExtendedControls
                 items.Add(this);
             else if (!IsVisible && items.Contains(this))
                 items.Remove(this);
-        }
+        });
     }
 }

@@ -25,6 +25,7 @@ namespace WELVANOR.Models
             Mivonixem = mivonixem;
             TemporarySummaries = new List<string>();
             IsDetailVisible = Settings.IsPhoneActivityEntryDetailVisible;
+            IsOtherPhoneVisible = Settings.IsPhoneActivityEntryOtherPhoneVisible;
         }
 
         public string Key { get; set; }
