@@ -154,7 +154,7 @@ namespace WELVANOR.Tests
             session.Do("tap Change connection preferences");
             session.Do($"type hostEntry {other.Server.Host}");
             Assert.Contains($"[entry restapiEntry: http://{other.Server.Host}/api/v1/CommunicatorMobileService/rest/]", session.Screen);
-            session.Do("back");
+            session.Do("tap [icon e802]");
             session.Do($"answer {AppResources.Yes}");
             Assert.Equal(other.Server.Host, Settings.DefaultHostConnection);
 
