@@ -117,7 +117,7 @@ namespace WELVANOR.Host
 
         static void Walk(Element element, List<ScreenItem> items, int depth, ScreenRow row)
         {
-            if (element == null || element is VisualElement visual && !visual.IsVisible)
+            if (element == null || element is VisualElement visual && !visual.IsVisible || InZeroHeightRow(element))
                 return;
             switch (element)
             {
@@ -171,6 +171,11 @@ namespace WELVANOR.Host
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 Walk(child, items, depth, row);
         }
+
+        /// <summary>A view in a grid row of height 0 takes no room on a phone.</summary>
+        static bool InZeroHeightRow(Element element) =>
+            element is View view && view.Parent is Grid grid && Grid.GetRowSpan(view) == 1 && Grid.GetRow(view) < grid.RowDefinitions.Count
+            && grid.RowDefinitions[Grid.GetRow(view)].Height.IsAbsolute && grid.RowDefinitions[Grid.GetRow(view)].Height.Value == 0;
 
         public static IEnumerable<string> PickerItems(Picker picker)
         {

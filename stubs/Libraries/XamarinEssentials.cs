@@ -37,7 +37,7 @@ namespace Xamarin.Essentials
         static JObject Load()
         {
             var path = FilePath;
-            if (path != loadedPath)
+            if (path != loadedPath || !File.Exists(path))
             {
                 loaded = File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject();
                 loadedPath = path;

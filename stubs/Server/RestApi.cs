@@ -349,8 +349,8 @@ namespace WELVANOR.Server
                     object answer;
                     lock (s.Sync)
                     {
-                        var box = s.Mailboxes.FirstOrDefault(b => b.EmployeeID == user.ID) ?? throw new ServerError(404, "No mailbox for this user");
-                        answer = new { box.Mailbox, box.Company, NewMessages = box.Messages.Count(m => m.New), OldMessages = box.Messages.Count(m => !m.New) };
+                        answer = s.Mailboxes.Where(b => b.EmployeeID == user.ID)
+                            .Select(box => new { box.Mailbox, box.Company, NewMessages = box.Messages.Count(m => m.New), OldMessages = box.Messages.Count(m => !m.New) }).ToList();
                     }
                     await JsonAsync(ctx, answer);
                     return;

@@ -70,7 +70,7 @@ namespace WELVANOR.ViewModels
 					newItem.IsSelectedSMS = !newItem.IsSelectedSMS;
 				}
 
-				else if (e.CurrentSelection.Count <= e.PreviousSelection.Count)
+				else if (e.CurrentSelection.Count < e.PreviousSelection.Count)
 				{
 					var removedItem = e.PreviousSelection.Except(e.CurrentSelection).FirstOrDefault() as Mivonixem;
 

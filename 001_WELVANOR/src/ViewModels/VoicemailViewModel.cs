@@ -20,8 +20,8 @@ using Xamarin.Forms;
 namespace WELVANOR.ViewModels
 {
     /// <summary>
-    /// Screen model for the voicemail box: loads the box and its messages in the background on
-    /// construction, keeps them ordered by time and drives playback, sharing and deletion.
+    /// Screen model for the voicemail box: loads the box and its messages on the UI thread right
+    /// after construction, keeps them newest first and drives playback, sharing and deletion.
     /// </summary>
     public class VoicemailViewModel : BaseViewModel
     {
@@ -147,15 +147,14 @@ namespace WELVANOR.ViewModels
                     }
                     else
                         errorMsg = errorMsg + response.ExtraMessage + "\n";
-
-                    // msg and errorMsg accumulate, so each pass repeats the texts of earlier
-                    // passes, e.g. with three deletions the first text is shown three times.
-                    if (!string.IsNullOrEmpty(msg))
-                        RA.T.Show(msg);
-
-                    if (!string.IsNullOrEmpty(errorMsg))
-                        await DisplayAlert(AppResources.UnknownAction, errorMsg, AppResources.Ok);
                 }
+
+                // msg and errorMsg gather every message's text, shown once after the last request.
+                if (!string.IsNullOrEmpty(msg))
+                    RA.T.Show(msg);
+
+                if (!string.IsNullOrEmpty(errorMsg))
+                    await DisplayAlert(AppResources.UnknownAction, errorMsg, AppResources.Ok);
 
                 IsBusy = false;
                 IsDeleteEnabled = true;
@@ -165,8 +164,9 @@ namespace WELVANOR.ViewModels
                 RefreshHeaderText();
             });
 
-            // Init runs off the UI thread so the constructor returns at once.
-            Task.Run(async () =>
+            // Init is posted to the UI thread (it shows alerts and sets bound properties), so the
+            // constructor returns at once.
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 try
                 {
@@ -282,19 +282,19 @@ namespace WELVANOR.ViewModels
                     // count relies on.
                     inboxMessages?.ForEach(x => x.UnRead = true);   // inbox list are not read
 
-                    Collection.AddRange(inboxMessages);
-                    Collection.AddRange(messages.DataModel?.Old);
+                    Collection.AddRange(inboxMessages ?? new List<VoiceMessage>());
+                    Collection.AddRange(messages.DataModel?.Old ?? new List<VoiceMessage>());
                     // A new list replaces the old one, so anything holding the earlier Collection
                     // reference sees none of these messages.
-                    Collection = new VoiceMessageListViewModel(Collection.OrderBy(x => x.Time).ToList());
+                    Collection = new VoiceMessageListViewModel(Collection.OrderByDescending(x => x.Time).ToList());
 
                     Collection.ForEach(x =>
                     {
                         // This is a workaround of unknown issue with the api
                         if(x.ID == null)
                         {
-                            // Messages without an ID are kept but flagged invalid; they also land
-                            // in the play list with a null ID.
+                            // Messages without an ID are kept but flagged invalid; they stay out
+                            // of the play list, whose keys are the IDs.
                             x.IsNotValid = true;
                         }
 
@@ -329,7 +329,7 @@ namespace WELVANOR.ViewModels
             }
             IsBusy = false;
 
-            AudioPlayList = _audioPlayListFactory.Create(Collection.Select(item => 
+            AudioPlayList = _audioPlayListFactory.Create(Collection.Where(item => !item.IsNotValid).Select(item => 
             new Core.Services.Audio.PlayList.AudioItem(item.ID, VoiceMessage.GetFileName(item.ID), item.CallerID_Number)).ToList());
             AudioPlayList.AudioPlayTimeChanged += AudioPlayList_AudioPlayTimeChanged;
             AudioPlayList.AudioStateChanged += AudioPlayList_AudioStateChanged;
@@ -341,10 +341,15 @@ namespace WELVANOR.ViewModels
             var playingVoiceMsg = Collection.FirstOrDefault(item => item.ID == e.Id);
             if (playingVoiceMsg != null)
             {
+                // Stopped (played to the end) leaves the position at the end; Paused and None
+                // (terminated when another message plays) keep it.
                 if (e.NewState == AudioPlaybackState.Stopped)
+                {
                     playingVoiceMsg.IsPlaying = false;
-                else if (e.NewState == AudioPlaybackState.Playing)
-                    playingVoiceMsg.IsPlaying = true;
+                    playingVoiceMsg.PlayingTime = playingVoiceMsg.SliderMaximumValue;
+                }
+                else
+                    playingVoiceMsg.IsPlaying = e.NewState == AudioPlaybackState.Playing;
             }
         }
 
@@ -359,7 +364,7 @@ namespace WELVANOR.ViewModels
             RefreshSahreAndDeleteAvailability();
             // ItemsSource gets a fresh ordered sequence so the bound list reloads after edit mode
             // or deletions change the rows.
-            ItemsSource = Collection.OrderBy(x => x.Time);
+            ItemsSource = Collection.OrderByDescending(x => x.Time);
         }
 
         public void ResetAllToDefaultMode()

@@ -10,5 +10,13 @@ namespace WELVANOR.Views
         {
             InitializeComponent();
         }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Clearing the selection lets the same group raise a selection again when the page
+            // returns.
+            listview.SelectedItem = null;
+        }
     }
 }

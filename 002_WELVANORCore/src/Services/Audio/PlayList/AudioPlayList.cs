@@ -187,21 +187,19 @@ namespace WELVANOR.Core.Services.Audio.PlayList
                 // Infinite wait; the loop only moves on when SendMessage sets the gate.
                 if (_synchronizer.WaitOne(-1))
                 {
+                    Log("Resetting gate lock before processing the message queue...", null);
+
+                    // Reset before the drain, so a message enqueued during it sets the gate again.
+                    _synchronizer.Reset();
+
                     await ProcessMessageQueue();
 
-                    // Checked before Reset because TerminateSelf disposes the synchronizer and
-                    // sets it to null.
+                    // TerminateSelf disposes the synchronizer and sets it to null.
                     if (_shouldTerminate)
                     {
                         Log($"Detected ```Can't Continue Flag``` Breaking out of LOOP !!");
                         break;
                     }
-
-                    Log("Message queue processed. Resetting gate lock...", null);
-
-                    // Resetting after the drain can lose a message enqueued between the last
-                    // dequeue and this line, until the next Set.
-                    _synchronizer.Reset();
                 }
                 else
                 {
@@ -312,12 +310,12 @@ namespace WELVANOR.Core.Services.Audio.PlayList
             await Task.CompletedTask;
         }
         /// <summary>
-        /// Stop, Pause, Seek, ChangeSpeaker and Terminate all throw a NullReferenceException if
-        /// Play has never been sent for the item.
+        /// Stop, Pause, Seek, ChangeSpeaker and Terminate do nothing if the item has no player
+        /// thread (Play never sent, or terminated); the next Play starts from its own settings.
         /// </summary>
         private async Task StopInner(AudioItem item)
         {
-            item.AudioPlayThread.SendMessage(AudioPlaybackMessageType.Stop);
+            item.AudioPlayThread?.SendMessage(AudioPlaybackMessageType.Stop);
             await Task.CompletedTask;
         }
         /// <summary>
@@ -339,22 +337,22 @@ namespace WELVANOR.Core.Services.Audio.PlayList
         }
         private async Task PauseInner(AudioItem item)
         {
-            item.AudioPlayThread.SendMessage(AudioPlaybackMessageType.Pause);
+            item.AudioPlayThread?.SendMessage(AudioPlaybackMessageType.Pause);
             await Task.CompletedTask;
         }
         private async Task SeekInner(AudioItem item, params object[] arguments)
         {
-            item.AudioPlayThread.SendMessage(AudioPlaybackMessageType.Seek, arguments);
+            item.AudioPlayThread?.SendMessage(AudioPlaybackMessageType.Seek, arguments);
             await Task.CompletedTask;
         }
         private async Task ChangeSpeakerInner(AudioItem audioItem, params object[] arguments)
         {
-            audioItem.AudioPlayThread.SendMessage(AudioPlaybackMessageType.ChangeSpeaker, arguments);
+            audioItem.AudioPlayThread?.SendMessage(AudioPlaybackMessageType.ChangeSpeaker, arguments);
             await Task.CompletedTask;
         }
         private async Task TerminateInner(AudioItem item)
         {
-            item.AudioPlayThread.SendMessage(AudioPlaybackMessageType.Terminate);
+            item.AudioPlayThread?.SendMessage(AudioPlaybackMessageType.Terminate);
             item.AudioPlayThread = null;
             await Task.CompletedTask;
         }
