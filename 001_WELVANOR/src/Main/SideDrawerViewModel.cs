@@ -97,6 +97,9 @@ namespace WELVANOR.Main
             if (RA.AllowedOperations.HasStatus)
                 Collection.Add(new SideDrawerMenuItem { Icon = "\ue857", Title = AppResources.States, FontFamily = ExtendedFontFamily.Fontello, TargetType = typeof(StatesPage) });
 
+            if (Helpers.Settings.IsPhonesActivityEnabled && RA.AllowedOperations.HasEventViewer)
+                Collection.Add(new SideDrawerMenuItem { Icon = "\uf201", Title = AppResources.PhonesActivity, FontFamily = ExtendedFontFamily.Fontello, TargetType = typeof(PhonesActivityPage) });
+
             if (RA.AllowedOperations.HasGroupSMS)
                 Collection.Add(new SideDrawerMenuItem { Icon = "\uF7CD", Title = AppResources.GroupsSMS, FontFamily = ExtendedFontFamily.FontAwesome5Solid, TargetType = typeof(GroupsSmsPage) });
 

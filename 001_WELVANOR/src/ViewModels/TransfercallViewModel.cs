@@ -429,6 +429,8 @@ namespace WELVANOR.ViewModels
                 if (RA.L.LoggedInContact.ContainsMobileOrExtension(call.Extension))
                 {
                     AttendedTransferRunFlag = true;
+                    // A new consultation starts unanswered, also after a cancelled one.
+                    IsSelectedMivonixemAnswered = false;
 
                     Navigation.PushModal(new AttendedTransferPage());
                 }

@@ -9,5 +9,13 @@ namespace WELVANOR.Views
         {
             InitializeComponent();
         }
+
+        // Back cancels the consultation; the page is closed by the transfer view model when the
+        // consultation's leg ends, which keeps its count of shown pages right.
+        protected override bool OnBackButtonPressed()
+        {
+            RA.L.TransfercallHandler.TransfercallViewModel?.CancelAttendedTransferCommand?.Execute(null);
+            return true;
+        }
     }
 }

@@ -48,7 +48,7 @@ namespace WELVANOR.Views
         // ⚓ Reload the web socket
         private void ResetConnection_Clicked(object sender, EventArgs e)
         {
-            RA.Commands.ResetWebSocketConnectionCommand.Execute(sender);
+            RA.Commands.ResetWebSocketConnectionCommand.Execute(viewModel);
             // The spinner stays visible until the events handler raises DataLoadCompleted.
             spinner.IsVisible = spinner.IsRunning = true;
         }
