@@ -38,6 +38,8 @@ namespace WELVANOR.Host
         public static DeviceLog Device { get; private set; }
         public static HostNavigation Navigation { get; private set; }
         public static List<Dialog> Dialogs { get; } = new List<Dialog>();
+        /// <summary>Kept alive here: MessagingCenter holds its subscribers weakly.</summary>
+        static object subscriber;
         public static List<Exception> Errors { get; } = new List<Exception>();
 
         public App App { get; private set; }
@@ -70,7 +72,7 @@ namespace WELVANOR.Host
                 Sms.Composing += message => Device.Add($"sms to {string.Join(", ", message.Recipients)}");
                 Share.Sharing += request => Device.Add($"share \"{request.Title}\": {request.File.FullPath} ({request.File.ContentType}, {new FileInfo(request.File.FullPath).Length} bytes)");
 
-                var subscriber = new object();
+                subscriber = new object();
                 MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, "Xamarin.SendAlert", (page, args) => AddDialog(new Dialog
                 {
                     Kind = "alert", Title = args.Title, Message = args.Message,

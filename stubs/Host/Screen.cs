@@ -229,6 +229,8 @@ namespace WELVANOR.Host
             }
             if (number == 0)
                 Add(items, list, "(empty list)", depth, null);
+            if (list.Footer is View footer)
+                Walk(footer, items, depth, null);
         }
 
         static void WalkCollection(CollectionView collection, List<ScreenItem> items, int depth)

@@ -37,7 +37,8 @@ namespace Xamarin.Essentials
         static JObject Load()
         {
             var path = FilePath;
-            if (path != loadedPath)
+            // A removed file (a fresh install in the same process) forgets what was loaded.
+            if (path != loadedPath || !File.Exists(path))
             {
                 loaded = File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject();
                 loadedPath = path;

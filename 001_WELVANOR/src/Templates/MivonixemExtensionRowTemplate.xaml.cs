@@ -27,6 +27,9 @@ namespace WELVANOR.Templates
 
         void MivonixemLabel_Clicked(object sender, System.EventArgs e)
         {
+            // Clickable only with the others-caller-history operation: opens the contact's call
+            // history (ContactsViewModel gives each contact this command).
+            ((BindingContext as Models.Mivonixem)?.Parent?.CallHistoryCommand)?.Execute(null);
         }
     }
 }

@@ -112,7 +112,10 @@ namespace WELVANOR.ViewModels
                 {
                     if (queueMemberRow.IsToggled)
                     {
-                        if (member.Priority != queueMemberRow.Priority)
+                        // Compared with the value the row was shown with (the position for
+                        // linear queues, see Init).
+                        int shownPriority = Queue.IsLinearStrategy ? Queue.MemberCollection.FindIndex(x => x == member) + 1 : member.Priority;
+                        if (shownPriority != queueMemberRow.Priority)
                         {
                             member.Priority = queueMemberRow.Priority;
 

@@ -230,6 +230,8 @@ namespace WELVANOR.ViewModels
 
             IncomingBackgroundColor = RA.C.SelectedItemBackgroundColor;
             AllBackgroundColor = MissedBackgroundColor = RA.C.BackgroundColor;
+
+            IsBusy = false;
         }
         async void FilterByMissed()
         {

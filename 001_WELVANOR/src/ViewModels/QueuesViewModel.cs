@@ -34,6 +34,10 @@ namespace WELVANOR.ViewModels
             Queues.DataLoadCompleted += Queues_DataLoadCompleted;
             ItemSelectedCommand = new Command<Queue>(async (queue) =>
             {
+                // A cleared selection (QueuesPage sets SelectedItem = null) opens nothing.
+                if (queue == null)
+                    return;
+
                 // If transfercall pages appeared, current call will be transfered.
                 if (queue != null)
                 {
@@ -126,8 +130,8 @@ namespace WELVANOR.ViewModels
                 WaitingInQueuesBackgroundColor = RA.C.SelectedItemBackgroundColor;
                 TotalQueuesBackgroundColor = IncludingMeBackgroundColor = RA.C.BackgroundColor;
 
-                // Busy state is the marker for queues with waiting callers.
-                ItemsSource = Collection.Where(x => x.QueueState == QueueState.Busy);
+                // Queues with waiting callers.
+                ItemsSource = Collection.Where(x => x.WaitingCallsCount > 0);
             });
 
             // Starts on the "all" filter so the header colours and flags are in a defined state
