@@ -32,6 +32,8 @@ namespace WELVANOR.Host
     public sealed class HostApp : IDisposable
     {
         static readonly object bootGate = new object();
+        // Held here: the messaging center keeps its subscribers only weakly.
+        static readonly object subscriber = new object();
         static bool booted;
 
         public static UiThread Ui { get; private set; }
@@ -61,6 +63,9 @@ namespace WELVANOR.Host
                 Xamarin.Forms.Device.PlatformServices = new HostPlatformServices(Ui, Device);
                 Xamarin.Forms.Device.Info = new HostDeviceInfo();
                 Xamarin.Forms.Device.SetIdiom(TargetIdiom.Phone);
+                // Loaded as the platform does, so the dependency service finds the resource loader
+                // StyleSheet.FromResource asks for.
+                _ = typeof(Xamarin.Forms.Xaml.Extensions).Assembly;
                 DependencyService.RegisterSingleton<ISystemResourcesProvider>(new HostSystemResources());
                 DependencyService.RegisterSingleton<IToastMessage>(new HostToast(Device));
                 DependencyService.RegisterSingleton<IAndroidPhoneDialer>(new HostDialer(Device));
@@ -70,7 +75,6 @@ namespace WELVANOR.Host
                 Sms.Composing += message => Device.Add($"sms to {string.Join(", ", message.Recipients)}");
                 Share.Sharing += request => Device.Add($"share \"{request.Title}\": {request.File.FullPath} ({request.File.ContentType}, {new FileInfo(request.File.FullPath).Length} bytes)");
 
-                var subscriber = new object();
                 MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, "Xamarin.SendAlert", (page, args) => AddDialog(new Dialog
                 {
                     Kind = "alert", Title = args.Title, Message = args.Message,

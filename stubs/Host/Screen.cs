@@ -229,6 +229,8 @@ namespace WELVANOR.Host
             }
             if (number == 0)
                 Add(items, list, "(empty list)", depth, null);
+            if (list.Footer is View footer)
+                Walk(footer, items, depth, null);
         }
 
         static void WalkCollection(CollectionView collection, List<ScreenItem> items, int depth)
@@ -314,7 +316,8 @@ namespace WELVANOR.Host
                 ((IMenuItemController)tool).Activate();
                 return $"tapped {query}";
             }
-            var item = Find(Items(), query);
+            var all = Items();
+            var item = Find(all, query);
             if (item == null)
                 return $"nothing called '{query}' on this page";
             switch (item.Element)
@@ -343,7 +346,17 @@ namespace WELVANOR.Host
                     break;
             }
             if (item.Row != null)
+            {
+                // A tap on a row's text flips the row's one switch, if it has one.
+                var switches = all.Where(i => i.Row == item.Row && i.Element is Switch).ToList();
+                if (switches.Count == 1 && ((Switch)switches[0].Element).IsEnabled)
+                {
+                    var rowSwitch = (Switch)switches[0].Element;
+                    rowSwitch.IsToggled = !rowSwitch.IsToggled;
+                    return $"switched {(rowSwitch.IsToggled ? "on" : "off")}";
+                }
                 return SelectRow(item.Row);
+            }
             return $"{query} does not react to a tap";
         }
 

@@ -37,7 +37,8 @@ namespace Xamarin.Essentials
         static JObject Load()
         {
             var path = FilePath;
-            if (path != loadedPath)
+            // A missing file is a fresh install, even in the same process.
+            if (path != loadedPath || !File.Exists(path))
             {
                 loaded = File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject();
                 loadedPath = path;

@@ -27,10 +27,13 @@ namespace WELVANOR.Models
         }
 
         bool istoggledonlayoutonly;
+        /// <summary>
+        /// Raised even when unchanged, so a switch the user flipped is put back to this value.
+        /// </summary>
         public bool IsToggledOnLayoutOnly
         {
             get => istoggledonlayoutonly;
-            set => SetProperty(ref istoggledonlayoutonly, value);
+            set { istoggledonlayoutonly = value; RaisePropertyChanged(); }
         }
 
         /// <summary>

@@ -151,7 +151,7 @@ namespace WELVANOR.ViewModels
 
         /// <summary>
         /// Clears the highlight on the previous choice before asking the server, so at most one
-        /// item shows as toggled; if the server returns null the selected mobile itself is assumed
+        /// item shows as toggled; if the server returns nothing the selected mobile itself is assumed
         /// to be the caller ID.
         /// </summary>
         public async Task<OutgoingCallerID> RetrieveSelectedOutgoingCallerID()
@@ -161,7 +161,7 @@ namespace WELVANOR.ViewModels
                 SelectedOutgoingCallerID.IsToggledOnLayoutOnly = false;
             var retrieveCallerID = new OutgoingCallerIDActionREST(Settings.SelectedMobileNumber);
             string initialCallerIdNumber = await retrieveCallerID.GetCurrentCallerID();
-            if (initialCallerIdNumber == null)
+            if (string.IsNullOrEmpty(initialCallerIdNumber))
                 initialCallerIdNumber = Settings.SelectedMobileNumber;
             // Matches on raw Number; a server value absent from the collection leaves no item
             // selected and the method returns null.
@@ -330,7 +330,7 @@ namespace WELVANOR.ViewModels
                     if (IsInitialized == false)
                         Collection = await GetOutgoingCallerIDCollection();
 
-                    if (SelectedOutgoingCallerID == null)
+                    if (SelectedOutgoingCallerID == null || !Collection.Contains(SelectedOutgoingCallerID))
                         SelectedOutgoingCallerID = await RetrieveSelectedOutgoingCallerID();
 
                     // The action sheet shows each item's ToString and the choice is mapped back by

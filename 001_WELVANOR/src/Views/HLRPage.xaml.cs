@@ -92,7 +92,7 @@ namespace WELVANOR.Views
             timeOutLabel.VerticalTextAlignment = TextAlignment.Center;
             timeOutLayout.Children.Add(timeOutLabel);
 
-            var timeOutEntry = new Entry { Margin = new Thickness(0d, 0d, 5d, 0d) };
+            var timeOutEntry = new Entry { StyleId = "TimeOut", Margin = new Thickness(0d, 0d, 5d, 0d) };
             timeOutEntry.SetBinding(Entry.FontSizeProperty, new Binding("Value", source: FindStaticResource("ScreenWRatio16")));
             timeOutEntry.SetBinding(Entry.TextProperty, new Binding("TimeOut"));
             timeOutEntry.SetBinding(VisualElement.WidthRequestProperty, new Binding("Value", source: FindStaticResource("ScreenWRatio52")));
@@ -182,7 +182,7 @@ namespace WELVANOR.Views
 
         private Entry CreateExtensionEntry(string propertyName)
         {
-            var entry = new Entry { Style = (Style)FindStaticResource("HLREntryStyle") };
+            var entry = new Entry { StyleId = propertyName, Style = (Style)FindStaticResource("HLREntryStyle") };
             // TwoWay so typed text reaches the view model before TextChanged fires the validation
             // command below.
             entry.SetBinding(Entry.TextProperty, new Binding(propertyName, BindingMode.TwoWay));
