@@ -63,6 +63,9 @@ namespace WELVANOR.Host
                 Xamarin.Forms.Device.PlatformServices = new HostPlatformServices(Ui, Device);
                 Xamarin.Forms.Device.Info = new HostDeviceInfo();
                 Xamarin.Forms.Device.SetIdiom(TargetIdiom.Phone);
+                // Loaded as the platform does, so the dependency service finds the resource loader
+                // StyleSheet.FromResource asks for.
+                _ = typeof(Xamarin.Forms.Xaml.Extensions).Assembly;
                 DependencyService.RegisterSingleton<ISystemResourcesProvider>(new HostSystemResources());
                 DependencyService.RegisterSingleton<IToastMessage>(new HostToast(Device));
                 DependencyService.RegisterSingleton<IAndroidPhoneDialer>(new HostDialer(Device));

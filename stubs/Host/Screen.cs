@@ -321,7 +321,8 @@ namespace WELVANOR.Host
                 ((IMenuItemController)tool).Activate();
                 return $"tapped {query}";
             }
-            var item = Find(Items(), query);
+            var all = Items();
+            var item = Find(all, query);
             if (item == null)
                 return $"nothing called '{query}' on this page";
             switch (item.Element)
@@ -350,7 +351,17 @@ namespace WELVANOR.Host
                     break;
             }
             if (item.Row != null)
+            {
+                // A tap on a row's text flips the row's one switch, if it has one.
+                var switches = all.Where(i => i.Row == item.Row && i.Element is Switch).ToList();
+                if (switches.Count == 1 && ((Switch)switches[0].Element).IsEnabled)
+                {
+                    var rowSwitch = (Switch)switches[0].Element;
+                    rowSwitch.IsToggled = !rowSwitch.IsToggled;
+                    return $"switched {(rowSwitch.IsToggled ? "on" : "off")}";
+                }
                 return SelectRow(item.Row);
+            }
             return $"{query} does not react to a tap";
         }
 
