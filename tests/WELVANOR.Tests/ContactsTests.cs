@@ -74,8 +74,8 @@ namespace WELVANOR.Tests
             Assert.Equal(new[] { "Carl Christensen" }, Names(session.Screen));
             session.Do("type searchBar bo@demo");
             Assert.Equal(new[] { "Bo Berg" }, Names(session.Screen));
-            session.Do("type searchBar ");
-            Assert.Contains("Gustav Holm", Names(session.Screen));
+            session.Do("type searchBar bo");
+            Assert.Contains("Gustav Holm", Names(session.Screen)); // fewer than three characters show all
         }
 
         [Fact]

@@ -104,9 +104,9 @@ namespace WELVANOR.ViewModels
                     Contacts.Collection.ForEach(x => x.RowMode = RowMode.Default);
                 }
 
-                // Empty or blank text restores the saved filtered groups rather than searching, so
-                // hidden departments and people stay hidden.
-                if (string.IsNullOrWhiteSpace(newvalue))
+                // Empty, blank or short text (below three characters) restores the saved filtered
+                // groups rather than searching, so hidden departments and people stay hidden.
+                if (string.IsNullOrWhiteSpace(newvalue) || newvalue.Length < 3)
                 {
                     this.ItemsSource = this.FilteredContactsGroups;
                     return;
@@ -117,8 +117,7 @@ namespace WELVANOR.ViewModels
                     return;
                 }
 
-                // Rows switch to search mode only from three characters on, yet Search still runs
-                // for one or two characters.
+                // Rows switch to search mode only from three characters on.
                 if (newvalue.Length >= 3)
                 {
                     Contacts.Collection.ForEach(x => x.RowMode = RowMode.Search);
