@@ -367,12 +367,10 @@ namespace WELVANOR.Host
 
         static string Select(string query)
         {
-            var rows = Items().Where(i => i.Row != null && i.Element == (object)i.Row.Cell || i.Row != null && i.Text != null).Select(i => i.Row).Distinct().ToList();
-            ScreenRow row;
-            if (int.TryParse(query, out var number))
-                row = rows.FirstOrDefault(r => r.Number == number);
-            else
-                row = Items().Where(i => i.Row != null && Matches(i.Text, query, false)).Select(i => i.Row).FirstOrDefault();
+            var rows = Items().Where(i => i.Row != null).ToList();
+            var row = int.TryParse(query, out var number)
+                ? rows.Select(i => i.Row).FirstOrDefault(r => r.Number == number)
+                : rows.FirstOrDefault(i => Matches(i.Text, query, false))?.Row;
             return row == null ? $"no row '{query}'" : SelectRow(row);
         }
 
