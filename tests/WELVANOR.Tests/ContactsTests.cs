@@ -189,6 +189,19 @@ namespace WELVANOR.Tests
         }
 
         [Fact]
+        public void Favorites_TheSameRowTappedTwiceIsUnmarked()
+        {
+            using var session = new AppSession();
+            session.LogIn();
+
+            session.Do("tap Favorites");
+            session.Do("select Taxi Central");
+            Assert.Contains("Taxi Central | [icon f005]", session.Screen);
+            session.Do("select Taxi Central");
+            Assert.DoesNotContain("Taxi Central | [icon f005]", session.Screen);
+        }
+
+        [Fact]
         public void OwnPicture_TakeUploadsIt_DeleteRestoresTheDefault()
         {
             using var session = new AppSession();

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using WELVANOR.Helpers;
 using WELVANOR.Host;
@@ -168,6 +171,57 @@ namespace WELVANOR.Tests
             session.Do("tap [icon f021]");
             session.Do($"answer {AppResources.Yes}");
             session.WaitUntil(() => Connected() && other.Server.AsteriskSubscribers == 1);
+        }
+
+        [Fact]
+        public void SocketOpenThatNeverEnds_IsGivenUpAndRetried()
+        {
+            using var session = new AppSession();
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            var accepted = new List<Socket>();
+            System.Threading.Tasks.Task.Run(async () =>
+            {
+                while (true) { var s = await silent.AcceptSocketAsync(); lock (accepted) accepted.Add(s); }
+            });
+            session.Run(() => Endpoint.Instance.WsAsteriskUrl = $"ws://{silent.LocalEndpoint}/api/v1/AsteriskMobileService/SocketCallback");
+
+            session.Do("type usernameEntry anna");
+            session.Do("type passwordEntry anna123");
+            session.Do("tap loginButton");
+            session.WaitUntil(() => { lock (accepted) return accepted.Count >= 2; }, 30);
+            silent.Stop();
+        }
+
+        [Fact]
+        public void ConnectionsMadeBeforeLogin_SubscribeWithTheUsersCompany()
+        {
+            using var session = new AppSession();
+            session.Do("type usernameEntry aboutpage");
+            session.Do("tap About");
+            session.Do("back");
+
+            session.LogIn();
+            session.WaitForScreen($"Erik Eriksen | {AppResources.DoNotDisturb}");
+            session.Server.SetEmployeeStateAsync(29030, 8, "Lunch").Wait();
+            session.WaitForScreen($"Bo Berg | {AppResources.Lunch}");
+        }
+
+        [Fact]
+        public void HostChangedOnTheLoginPage_ContactsComeFromTheNewHost()
+        {
+            using var session = new AppSession();
+            using var other = new OtherServer();
+            lock (other.Server.State.Sync) other.Server.State.FindEmployee(29030).Name = "Bo Nyhost";
+
+            session.Do("type usernameEntry endpointpref");
+            session.Do("tap Change connection preferences");
+            session.Do($"type hostEntry {other.Server.Host}");
+            session.Do("tap [icon e802]");
+            session.Do($"answer {AppResources.Yes}");
+
+            session.LogIn();
+            session.WaitForScreen("Bo Nyhost");
         }
 
         sealed class OtherServer : System.IDisposable

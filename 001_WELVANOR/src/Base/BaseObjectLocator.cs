@@ -127,7 +127,8 @@ namespace WELVANOR.Base
 						});
 
 					// The company id is captured when the manager is created. A later change to
-					// Settings.CompanyID has no effect until this manager is rebuilt.
+					// Settings.CompanyID has no effect until this manager is rebuilt, as
+					// AppInitializer does at each login.
 					var resp = new SubscribeResponseArgument()
 					{
 						Function = "SubscribeWithCompany",

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using WELVANOR.Services;
 
 namespace WELVANOR.Models
 {
@@ -9,6 +10,8 @@ namespace WELVANOR.Models
         public CompanyLocationsREST() : base (RA.Uri.GetUriOfCompanyLocation()) {
             
         }
+
+        public override BackendDataUri BackendDataUri => RA.Uri.GetUriOfCompanyLocation();
         
 
         /// <summary>

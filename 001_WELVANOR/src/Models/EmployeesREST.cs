@@ -13,6 +13,8 @@ namespace WELVANOR.Models
         {
         }
 
+        public override BackendDataUri BackendDataUri => RA.Uri.GetUriOfEmployee();
+
         /// <summary>
         /// The lookup is cleared first so a repeated request does not hit duplicate keys in Add.
         /// </summary>

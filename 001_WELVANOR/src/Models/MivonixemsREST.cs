@@ -22,6 +22,8 @@ namespace WELVANOR.Models
         {
         }
 
+        public override BackendDataUri BackendDataUri => RA.Uri.GetUriOfMivonixem();
+
         /// <summary>
         /// Replaces the base handling, so parsed items only get their state reset to Online.
         /// </summary>

@@ -57,6 +57,12 @@ namespace WELVANOR.Services
         private void StartConnectionManager()
         {
             LogHelper.I.Warn("DataHandler", $"Socket connectionManager has started.");
+            // Managers built before login (the About page, an endpoint reset) subscribe with the
+            // company of that moment, so the session starts on new ones.
+            RA.L.AsteriskConnectionManager.Dispose();
+            RA.L.AsteriskConnectionManager = null;
+            RA.L.CommunicatorConnectionManager.Dispose();
+            RA.L.CommunicatorConnectionManager = null;
             RA.L.AsteriskConnectionManager.TryKeepConnectionAsync();
             RA.L.CommunicatorConnectionManager.TryKeepConnectionAsync();
 

@@ -24,6 +24,7 @@ namespace WELVANOR.Services
         readonly SubscribeResponseArgument unsubscribe;
         readonly object gate = new object();
         readonly TimeSpan reconnectInterval = TimeSpan.FromSeconds(2);
+        readonly TimeSpan openTimeout = TimeSpan.FromSeconds(10);
         readonly TimeSpan onSleepInterval = TimeSpan.FromSeconds(50);
 
         WebSocket socket;
@@ -92,6 +93,13 @@ namespace WELVANOR.Services
 
             Log?.Info($"Connecting to {url}");
             ws.Open();
+            // WebSocket4Net's engine drops a TCP connect that completes at once, and then raises
+            // nothing: closing the socket ends the attempt, and Closed retries it as after a drop.
+            if (await Task.WhenAny(opened.Task, Task.Delay(openTimeout)) != opened.Task)
+            {
+                Log?.Warn($"Connecting to {url} timed out");
+                ws.Close();
+            }
             if (await opened.Task && !isDisposed)
             {
                 State = SocketConnectionState.Connected;
