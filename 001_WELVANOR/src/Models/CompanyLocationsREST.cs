@@ -7,7 +7,7 @@ namespace WELVANOR.Models
 {
     public class CompanyLocationsREST : ModelCollection<CompanyLocation>
     {
-        public CompanyLocationsREST() : base (RA.Uri.GetUriOfCompanyLocation()) {
+        public CompanyLocationsREST() : base (null) {
             
         }
 

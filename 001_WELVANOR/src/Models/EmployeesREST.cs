@@ -9,7 +9,7 @@ namespace WELVANOR.Models
     {
         public Dictionary<int, Employee> Dictionary { get; set; } = new Dictionary<int, Employee>();
 
-        public EmployeesREST() : base(RA.Uri.GetUriOfEmployee())
+        public EmployeesREST() : base(null)
         {
         }
 

@@ -18,7 +18,7 @@ namespace WELVANOR.Models
         List<Mivonixem> mivoNixemsWithDDI;
 
 
-        public MivonixemsREST() : base(RA.Uri.GetUriOfMivonixem())
+        public MivonixemsREST() : base(null)
         {
         }
 
