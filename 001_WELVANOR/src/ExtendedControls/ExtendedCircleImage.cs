@@ -80,9 +80,9 @@ namespace WELVANOR.ExtendedControls
             var vObj = (ExtendedCircleImage)bindable;
             if ((bool)newValue == true)
             {
-                // Adds the recognizer only when the view has none at all, so setting true twice
-                // never attaches a duplicate. Removing it when it is absent changes nothing.
-                if (vObj.GestureRecognizers.Count <= 0)
+                // Adds the recognizer only while it is not attached, so setting true twice never
+                // attaches a duplicate. Removing it when it is absent changes nothing.
+                if (!vObj.GestureRecognizers.Contains(vObj.tapGestureRecognizer))
                     vObj.GestureRecognizers.Add(vObj.tapGestureRecognizer);
             }
             else

@@ -79,9 +79,9 @@ namespace WELVANOR.ExtendedControls
             var vObj = (ExtendedImage)bindable;
             if ((bool)newValue == true)
             {
-                // Attaches only when the collection is empty, which prevents a second copy on a
-                // repeated true. Remove on an absent recognizer is a no-op.
-                if (vObj.GestureRecognizers.Count <= 0)
+                // Attaches only while its own tap recognizer is absent, which prevents a second copy
+                // on a repeated true. Remove on an absent recognizer is a no-op.
+                if (!vObj.GestureRecognizers.Contains(vObj.tapGestureRecognizer))
                     vObj.GestureRecognizers.Add(vObj.tapGestureRecognizer);
             }
             else

@@ -54,9 +54,9 @@ namespace WELVANOR.ExtendedControls
 
             if ((bool)newValue)
             {
-                // Adds only while no recognizer is attached, so setting true repeatedly never
-                // stacks a second copy.
-                if (layout.GestureRecognizers.Count <= 0)
+                // Adds only while its own tap recognizer is not attached, so setting true repeatedly
+                // never stacks a second copy.
+                if (!layout.GestureRecognizers.Contains(layout.tapGestureRecognizer))
                 {
                     layout.GestureRecognizers.Add(layout.tapGestureRecognizer);
                 }
