@@ -41,7 +41,7 @@ namespace WELVANOR.ExtendedControls
 
         static void TextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            ((SettingsLabel)bindable).textLabel.Text = newValue.ToString();
+            ((SettingsLabel)bindable).textLabel.Text = newValue?.ToString();
         }
 
         public string Icon
@@ -52,7 +52,7 @@ namespace WELVANOR.ExtendedControls
 
         static void IconPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            ((SettingsLabel)bindable).iconLabel.Text = newValue.ToString();
+            ((SettingsLabel)bindable).iconLabel.Text = newValue?.ToString();
         }
 
         public double FontSize
