@@ -160,9 +160,7 @@ namespace WELVANOR.ExtendedControls
         static void Text1PropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var switcher = (ThreeChoiceSwitcher)bindable;
-            // newValue is dereferenced, so setting Text1 to null throws here. The same applies to
-            // Text2 and Text3.
-            switcher.choice1Label.Text = newValue.ToString();
+            switcher.choice1Label.Text = newValue?.ToString();
         }
 
         public string Text2
@@ -174,7 +172,7 @@ namespace WELVANOR.ExtendedControls
         static void Text2PropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var switcher = (ThreeChoiceSwitcher)bindable;
-            switcher.choice2Label.Text = newValue.ToString();
+            switcher.choice2Label.Text = newValue?.ToString();
         }
 
         public string Text3
@@ -186,7 +184,7 @@ namespace WELVANOR.ExtendedControls
         static void Text3PropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var switcher = (ThreeChoiceSwitcher)bindable;
-            switcher.choice3Label.Text = newValue.ToString();
+            switcher.choice3Label.Text = newValue?.ToString();
         }
     }
 }

@@ -80,7 +80,7 @@ namespace WELVANOR.ExtendedControls
         }
         static void Text1PropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            ((TwoChoiceSwitcher)bindable).choice1Label.Text = newValue.ToString();
+            ((TwoChoiceSwitcher)bindable).choice1Label.Text = newValue?.ToString();
         }
 
         public static readonly BindableProperty Text2Property = BindableProperty.Create("Text2",
@@ -92,7 +92,7 @@ namespace WELVANOR.ExtendedControls
         }
         static void Text2PropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            ((TwoChoiceSwitcher)bindable).choice2Label.Text = newValue.ToString();
+            ((TwoChoiceSwitcher)bindable).choice2Label.Text = newValue?.ToString();
         }
 
         /// <summary>
