@@ -62,15 +62,15 @@ namespace WELVANOR.Helpers
             if (string.IsNullOrEmpty(mobileNumber))
                 return "";
 
-            // Removes a fixed 4 or 3 characters, which fits a two-digit calling code. With 47,
+            // Removes the prefix together with the calling code, whatever its length. With 47,
             // "0047 12345678" becomes " 12345678", keeping the space.
             if (mobileNumber.StartsWith("00" + Settings.CountryCallingCode))
             {
-                unformatted = mobileNumber.Remove(0, 4);
+                unformatted = mobileNumber.Remove(0, ("00" + Settings.CountryCallingCode).Length);
             }
             else if (mobileNumber.StartsWith("+" + Settings.CountryCallingCode))
             {
-                unformatted = mobileNumber.Remove(0, 3);
+                unformatted = mobileNumber.Remove(0, ("+" + Settings.CountryCallingCode).Length);
             }
 
             return unformatted;
