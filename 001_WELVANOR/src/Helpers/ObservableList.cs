@@ -34,9 +34,8 @@ namespace WELVANOR.Helpers
 
             foreach (var item in _collection)
             {
-                // Inserting at index 0 each time stores the items in reverse order: A, B, C end up
-                // as C, B, A.
-                InsertItem(0, item);
+                // Inserting at the end each time keeps the items in their given order.
+                InsertItem(Count, item);
             }
 
             // Raised by hand because the item changes above go straight to the list without
