@@ -41,7 +41,9 @@ namespace WELVANOR.Helpers
                 if (results.ContainsKey(Permission.Phone))
                 {
                     var status = results[Permission.Phone];
+                    return status == PermissionStatus.Granted;
                 }
+                return false;
             }
             return true;
         }
