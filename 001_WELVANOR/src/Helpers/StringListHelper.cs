@@ -15,8 +15,8 @@ namespace WELVANOR.Helpers
 
             foreach (FieldInfo fi in this.GetType().GetTypeInfo().DeclaredFields)
             {
-                // A null value throws here. Backing fields of auto-properties are included.
-                result.Add(fi.GetValue(this).ToString());
+                // Backing fields of auto-properties are included.
+                result.Add(fi.GetValue(this)?.ToString());
             }
             return result;
         }
@@ -28,7 +28,7 @@ namespace WELVANOR.Helpers
 
             foreach (PropertyInfo fi in this.GetType().GetTypeInfo().DeclaredProperties)
             {
-                result.Add(fi.GetValue(this).ToString());
+                result.Add(fi.GetValue(this)?.ToString());
             }
             return result;
         }
