@@ -7,6 +7,7 @@ namespace WELVANOR.Helpers
         public bool IsRunning { get; set; }
         private readonly TimeSpan timespan;
         private readonly Action callback;
+        private int generation;
 
         public TimerHelper(TimeSpan timespan, Action callback)
         {
@@ -21,14 +22,15 @@ namespace WELVANOR.Helpers
         public void Start()
         {
             IsRunning = true;
+            var current = ++generation;
             Xamarin.Forms.Device.StartTimer(timespan, () =>
             {
-                if (!IsRunning)
+                if (!IsRunning || current != generation)
                 {
-                    return IsRunning;
+                    return false;
                 }
                 callback.Invoke();
-                return IsRunning;
+                return IsRunning && current == generation;
             });
         }
 
