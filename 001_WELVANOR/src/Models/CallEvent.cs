@@ -40,7 +40,7 @@ namespace WELVANOR.Models
 
             if (NumberHelper.IsMobile(numberOrExtension))
             {
-                if (Extension.Contains(numberOrExtension)) return true;
+                if (Extension != null && Extension.Contains(numberOrExtension)) return true;
                 if (OtherNumber.Contains(numberOrExtension)) return true;
 
                 return false;

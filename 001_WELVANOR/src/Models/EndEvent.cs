@@ -20,7 +20,7 @@ namespace WELVANOR.Models
 
         /// <summary>
         /// Uses the same matching as CallEvent: substring for mobile numbers, exact match
-        /// otherwise. Extension and OtherNumber must be set.
+        /// otherwise. OtherNumber must be set.
         /// </summary>
         public bool HasExtensionOrNumber(string numberOrExtension)
         {
@@ -29,7 +29,7 @@ namespace WELVANOR.Models
 
             if (NumberHelper.IsMobile(numberOrExtension))
             {
-                if (Extension.Contains(numberOrExtension)) return true;
+                if (Extension != null && Extension.Contains(numberOrExtension)) return true;
                 if (OtherNumber.Contains(numberOrExtension)) return true;
 
                 return false;
