@@ -54,18 +54,20 @@ namespace WELVANOR.Models
                     using (var res = await client.GetAsync(uri, HttpCompletionOption.ResponseHeadersRead))
                     using (var streamToReadFrom = await res.Content.ReadAsStreamAsync())
                     {
-                        // Kept so the status can be read after the using blocks; it stays null if
-                        // GetAsync throws.
-                        response = res;
-
-                        // OpenOrCreate does not truncate, so a shorter download over an existing
-                        // longer file leaves old bytes at its end.
-                        using (var streamToWriteTo = File.Open(VoiceMessage.GetFileName(Message.ID), FileMode.OpenOrCreate))
+                        if (res.IsSuccessStatusCode)
                         {
-                            // The body is written whatever the status code, so an error response's
-                            // body can end up in the local file.
-                            await streamToReadFrom.CopyToAsync(streamToWriteTo);
+                            // OpenOrCreate does not truncate, so a shorter download over an existing
+                            // longer file leaves old bytes at its end.
+                            using (var streamToWriteTo = File.Open(VoiceMessage.GetFileName(Message.ID), FileMode.OpenOrCreate))
+                            {
+                                // The body is written only for a success status code.
+                                await streamToReadFrom.CopyToAsync(streamToWriteTo);
+                            }
                         }
+
+                        // Kept so the status can be read after the using blocks; it stays null if
+                        // GetAsync throws or the body cannot be written.
+                        response = res;
                     }
                 }
             }
