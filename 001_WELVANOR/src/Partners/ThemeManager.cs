@@ -75,7 +75,7 @@ namespace WELVANOR.Partners
 			// Default.
 			if (!IsOppositeThemeApplied(theme))
 			{
-				Application.Current.UserAppTheme = (OSAppTheme)themeToApply;
+				Application.Current.UserAppTheme = theme == Theme.DeviceDefault ? OSAppTheme.Unspecified : (OSAppTheme)themeToApply;
 			}
 		}
 
