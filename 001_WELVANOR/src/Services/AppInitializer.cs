@@ -15,6 +15,8 @@ namespace WELVANOR.Services
         /// </summary>
         private bool isasteriskinitializing;
 
+        private readonly object asteriskInitializedOnceSubscriber = new object();
+
         #endregion Fields
 
         #region Properties
@@ -76,11 +78,11 @@ namespace WELVANOR.Services
         {
             // One-shot handler: on the first AsteriskInitialized it starts watching connectivity,
             // then removes its own subscription.
-            MessagingCenter.Subscribe<AppInitializer>(this, MessagingCenterHelper.AsteriskInitialized, (sen) =>
+            MessagingCenter.Subscribe<AppInitializer>(asteriskInitializedOnceSubscriber, MessagingCenterHelper.AsteriskInitialized, (sen) =>
             {
 
                 RA.L.InternetConnection.SubscribeToConnectivityChanged();
-                MessagingCenter.Unsubscribe<AppInitializer>(this, MessagingCenterHelper.AsteriskInitialized);
+                MessagingCenter.Unsubscribe<AppInitializer>(asteriskInitializedOnceSubscriber, MessagingCenterHelper.AsteriskInitialized);
             });
         }
 
