@@ -110,6 +110,8 @@ namespace WELVANOR.Services
 
                 log.Fatal($"Error in Http.{httpMethod.Method} requst of URI: " + BackendDataUri.Uri + "\n" + ex.ToString());
                 DataResponseResult.ExceptionMessage = ex.Message;
+                DataResponseResult.JsonDataString = null;
+                DataResponseResult.IsSuccessDataRetrieved = false;
             }
 
             if (response != null)
