@@ -43,7 +43,6 @@ namespace WELVANOR.Styles
 
         public void ChangeTheme(Theme theme)
         {
-            theme = Theme.Light;
 
             var currentApplicationResources = Application.Current.Resources;
             ResourceDictionary selectedTheme = null;
