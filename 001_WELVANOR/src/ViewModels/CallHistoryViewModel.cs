@@ -198,7 +198,8 @@ namespace WELVANOR.ViewModels
         public void FilterByIncoming()
         {
             // The filters read Collection, so they need Init to have finished; until then
-            // Collection is null.
+            // Collection is null and they do nothing.
+            if (Collection == null) return;
             var queryResult = Collection.Where((x) => x.CallStateDirection == CallHistoryStateDirection.Incoming);
             ItemsSource = GroupQueryResutl(queryResult);
             IncomingBackgroundColor = RA.C.SelectedItemBackgroundColor;
@@ -206,6 +207,7 @@ namespace WELVANOR.ViewModels
         }
         public void FilterByOutgoing()
         {
+            if (Collection == null) return;
             var queryResult = Collection.Where((x) => x.CallStateDirection == CallHistoryStateDirection.Outgoing);
             ItemsSource = GroupQueryResutl(queryResult);
             OutgoingBackgroundColor = RA.C.SelectedItemBackgroundColor;
@@ -214,6 +216,7 @@ namespace WELVANOR.ViewModels
         public void FilterByMissed()
         {
             // The missed filter includes rejected calls.
+            if (Collection == null) return;
             var queryResult = Collection.Where((x) => x.CallStateDirection == CallHistoryStateDirection.Missed || x.CallStateDirection == CallHistoryStateDirection.Rejected);
             ItemsSource = GroupQueryResutl(queryResult);
             MissedBackgroundColor = RA.C.SelectedItemBackgroundColor;
