@@ -82,7 +82,11 @@ namespace WELVANOR.ViewModels
                 // instead of the normal stack.
                 if (RA.L.TransfercallHandler.TransfercallPagesAppearingFlag)
                 {
-                    await RA.L.TransfercallHandler.Navigation?.PushModal(new TransfercallContactDetailPage(contact), 0, nameof(ItemSelectedCommand));
+                    var transferNavigation = RA.L.TransfercallHandler.Navigation;
+                    if (transferNavigation != null)
+                    {
+                        await transferNavigation.PushModal(new TransfercallContactDetailPage(contact), 0, nameof(ItemSelectedCommand));
+                    }
                 }
                 else
                 {
@@ -355,7 +359,7 @@ namespace WELVANOR.ViewModels
             GroupingResult = GroupingResult.OrderBy(x => x.Key).ToList();
 
             // Favourites is always first. It ignores hidden flags and uses each favourite's first
-            // department entry, so a favourite with no department gives a null entry.
+            // department entry, so a favourite with no department is skipped.
             if (Settings.IsFavoriteContactsEnabled)
             {
                 //Favorites
@@ -363,6 +367,7 @@ namespace WELVANOR.ViewModels
                     from contact in collection
                     where contact.IsFavorite == true
                     let dContact = contact.BelongingDepartments.FirstOrDefault()
+                    where dContact != null
                     orderby dContact.Contact.Name
                     select dContact;
 
