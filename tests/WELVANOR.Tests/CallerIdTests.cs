@@ -318,6 +318,7 @@ namespace WELVANOR.Tests
             Assert.DoesNotContain(AppResources.HLRNotEnabledMessage, screen);
 
             session.Do("type DNDExtension 103");
+            session.Do("type TimeOut 20");
             HostApp.Device.Take();
             session.Do("back");
             WaitForDevice(session, $"toast: {AppResources.SettingsSavedSuccessfully}");

@@ -178,19 +178,19 @@ namespace WELVANOR.ViewModels
                 SetProperty(ref timeout, AdjustTimeOut(value));
                 // The modified flag is compared against the stored timeout; a null stored timeout
                 // never equals the clamped value, so it always counts as a change.
-                IsHLRDataModified = HLR != null && timeout != HLR.TimeOut;
+                IsHLRDataModified = IsHLRDataModified || (HLR != null && timeout != HLR.TimeOut);
             }
         }
         /// <summary>
-        /// Any case-insensitive change to a target marks the data as modified, but it also
-        /// overwrites an earlier true, so the flag reflects only the latest edit.
+        /// Any case-insensitive change to a target marks the data as modified, and the flag stays
+        /// set until the data is loaded again.
         /// </summary>
         void PropertyValueChangedFromToCallback(object sender, string oldValue, string newValue)
         {
             if (sender is ValidatableObject<string>)
             {
                 var isEqual = string.Equals(oldValue, newValue, StringComparison.OrdinalIgnoreCase);
-                IsHLRDataModified = HLR != null && !isEqual;
+                IsHLRDataModified = IsHLRDataModified || (HLR != null && !isEqual);
             }
         }
         async void Init()
@@ -212,7 +212,7 @@ namespace WELVANOR.ViewModels
             {
                 var numberArrays = myMobiles.Select(x => x.FormattedNumber).ToArray();
                 var action = await DisplayActionSheet(AppResources.SelectNumberYouWantShowHLRFor, AppResources.Cancel, null, numberArrays);
-                if (action != AppResources.Cancel)
+                if (action != null && action != AppResources.Cancel)
                 {
                     // The chosen label is matched back to its number by formatted text, so each
                     // formatted number must be unique.
