@@ -107,7 +107,7 @@ namespace WELVANOR.ViewModels
 			}
 
 			// Checking if value is in local phone contacts
-			var collection = Collection.Where(x => (x.Name?.ToUpper().Contains(text.ToUpper()) ?? false) ||
+			var collection = (Collection ?? Enumerable.Empty<LocalContact>()).Where(x => (x.Name?.ToUpper().Contains(text.ToUpper()) ?? false) ||
 												   (Convert.ToString(x.Number)?.Replace("-", string.Empty)
 																							   .Replace(" ", string.Empty).Contains(text) ?? false) ||
 												   (x.Emails?.Any(m => m.ToUpper().Contains(text.ToUpper())) ?? false) ||
