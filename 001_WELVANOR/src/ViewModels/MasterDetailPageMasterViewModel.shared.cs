@@ -43,7 +43,8 @@ namespace WELVANOR.ViewModels
                     // Navigation is pushed from the main thread, where UI changes have to run.
                     Device.BeginInvokeOnMainThread(async () =>
                     {
-                        await TransfercallHandler.Navigation?.PushModal(new Views.TransfercallPage());
+                        if (TransfercallHandler.Navigation != null)
+                            await TransfercallHandler.Navigation.PushModal(new Views.TransfercallPage());
                     });
                 }
             });
@@ -116,7 +117,7 @@ namespace WELVANOR.ViewModels
             {
                 Collection.Add(new MasterDetailPageMenuItem { Index = Collection.Count, Icon = "\ue857", Title = AppResources.States, FontFamily = ExtendedFontFamily.Fontello, TargetType = typeof(WELVANOR.Views.StatesPage) });
             }
-            if (Settings.EmployeeID == 29027 || Settings.IsPhonesActivityEnabled && AllowedOperations.HasEventViewer)
+            if (Settings.IsPhonesActivityEnabled && AllowedOperations.HasEventViewer)
             {
                 Collection.Add(new MasterDetailPageMenuItem { Index = Collection.Count, Icon = "\uf201", Title = AppResources.PhonesActivity, FontFamily = ExtendedFontFamily.Fontello, TargetType = typeof(WELVANOR.Views.PhonesActivityPage) });
             }
