@@ -350,7 +350,7 @@ namespace WELVANOR.ViewModels
 
                     // The server is updated only when the choice differs from the current ID; if
                     // that update fails the call is not placed.
-                    if (chosen_id.Number != SelectedOutgoingCallerID.Number)
+                    if (chosen_id.Number != SelectedOutgoingCallerID?.Number)
                     {
                         var caller_id = await UpdateCallerID(chosen_id);
                         if (!caller_id.IsSuccessDataRetrieved)
