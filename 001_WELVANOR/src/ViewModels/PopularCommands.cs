@@ -65,7 +65,9 @@ namespace WELVANOR.ViewModels
                 if (RA.L.TransfercallHandler.TransfercallRunningFlag == true)
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(async () =>
                     {
-                        await RA.L.TransfercallHandler.Navigation?.PushModal(new Views.TransfercallPage());
+                        var navigation = RA.L.TransfercallHandler.Navigation;
+                        if (navigation != null)
+                            await navigation.PushModal(new Views.TransfercallPage());
                     });
             });
 
