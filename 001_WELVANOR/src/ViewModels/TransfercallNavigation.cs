@@ -55,9 +55,16 @@ namespace WELVANOR.ViewModels
             }
 
             popPageTask = this.PopModalPageAsync();
-            bool popPageResult = await popPageTask;
-            this.Log.Info($"{nameof(this.ShownPagesCount)}--: {this.ShownPagesCount}, calling {nameof(this.PopModalPage)} at line: {lineNumber} by {caller}.");
-            popPageTask = null;
+            bool popPageResult;
+            try
+            {
+                popPageResult = await popPageTask;
+                this.Log.Info($"{nameof(this.ShownPagesCount)}--: {this.ShownPagesCount}, calling {nameof(this.PopModalPage)} at line: {lineNumber} by {caller}.");
+            }
+            finally
+            {
+                popPageTask = null;
+            }
             return popPageResult;
         }
 
@@ -83,9 +90,16 @@ namespace WELVANOR.ViewModels
             }
 
             popPageTask = this.PopModalTwoPagesAsync(lineNumber, caller);
-            bool popPageResult = await popPageTask;
-            this.Log.Info($"{nameof(this.ShownPagesCount)}: {this.ShownPagesCount}, calling {nameof(this.PopModalTowPages)} at line: {lineNumber} by {caller}.");
-            popPageTask = null;
+            bool popPageResult;
+            try
+            {
+                popPageResult = await popPageTask;
+                this.Log.Info($"{nameof(this.ShownPagesCount)}: {this.ShownPagesCount}, calling {nameof(this.PopModalTowPages)} at line: {lineNumber} by {caller}.");
+            }
+            finally
+            {
+                popPageTask = null;
+            }
             return popPageResult;
         }
 
@@ -108,9 +122,16 @@ namespace WELVANOR.ViewModels
             }
 
             popPageTask = this.PopModalAllPagesAsync(lineNumber, caller);
-            bool popPageResult = await popPageTask;
-            this.Log.Info($"{nameof(this.ShownPagesCount)}: {this.ShownPagesCount}, calling {nameof(this.PopModalAllPages)} at line: {lineNumber} by {caller}.");
-            popPageTask = null;
+            bool popPageResult;
+            try
+            {
+                popPageResult = await popPageTask;
+                this.Log.Info($"{nameof(this.ShownPagesCount)}: {this.ShownPagesCount}, calling {nameof(this.PopModalAllPages)} at line: {lineNumber} by {caller}.");
+            }
+            finally
+            {
+                popPageTask = null;
+            }
             return popPageResult;
         }
 
