@@ -205,10 +205,22 @@ namespace WELVANOR.Tests
             session.Do("tap [icon f1db]");
             Assert.True(session.Run(() => vm.IsShareEnabled));
             HostApp.Device.Take();
+            var file = VoiceMessage.GetFileName("1700000002-2");
+
+            var messages = session.Server.State.FindMailbox("101").Messages;
+            var karen = messages.Single(m => m.ID == "1700000002-2");
+            lock (session.Server.State.Sync)
+                messages.Remove(karen);
+            session.Do("tap Share");
+            session.WaitUntil(() => { lock (HostApp.Dialogs) return HostApp.Dialogs.Count > 0; });
+            session.Do($"answer {AppResources.Ok}");
+            session.WaitUntil(() => vm.IsShareEnabled);
+            Assert.DoesNotContain(HostApp.Device.Take(), l => l.StartsWith("share"));
+            Assert.False(File.Exists(file));
+            lock (session.Server.State.Sync)
+                messages.Add(karen);
 
             session.Do("tap Share");
-
-            var file = VoiceMessage.GetFileName("1700000002-2");
             Assert.Equal($"share \"Karen Kjaer\": {file} (audio/mpeg, {44 + 42 * 16000} bytes)", WaitForDevice(session, "share"));
             Assert.Equal(StandInServer.Wav(42), File.ReadAllBytes(file));
         }

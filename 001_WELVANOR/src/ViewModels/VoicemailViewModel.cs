@@ -100,7 +100,13 @@ namespace WELVANOR.ViewModels
                     if (response.IsSuccessDataRetrieved)
                         selectedMessage.IsFileDownloadRequired = true;
                     else
+                    {
                         await DisplayAlert(AppResources.UnknownAction, response.ExtraMessage, AppResources.Ok);
+                        IsShareEnabled = true;
+                        IsBusy = false;
+                        RefreshSahreAndDeleteAvailability();
+                        return;
+                    }
                 }
                 
                 // Xamarin.Essentials requires these experimental flags before a ShareFileRequest
