@@ -118,13 +118,8 @@ namespace WELVANOR.Views
             }
 
             // When the label matches none of the four fixed texts, swichEng stays null and the
-            // save returns silently with no alert. This means the custom-day branches further down
-            // are never reached from here.
-            if(swichEng == null)
-            {
-                return;
-            }
-            else if (repeatLabel.Text.Contains(AppResources.MonThroughSun))
+            // custom-day branches further down handle the save.
+            if (swichEng == null && repeatLabel.Text.Contains(AppResources.MonThroughSun))
             {
                 swichEng = "weekcycle";
             }
@@ -146,6 +141,10 @@ namespace WELVANOR.Views
             else if (swichEng == "weekcycle")
             {
                 repeattime = SaveData.conversion_week();
+            }
+            else
+            {
+                repeattime = SaveData.datetimeconver(repeatLabel.Text);
             }
             // The duplicate key is the start time, a space, then the converted repeat string. For
             // example, "08:00" with a repeat string R gives "08:00 R". An existing entry with the
