@@ -142,13 +142,14 @@ namespace WELVANOR.Core.Services.Audio.PlayList
                     case AudioPlaybackMessageType.Terminate: Terminate(); break;
                 }
 
+                // Reset before the slot is freed, so a message sent right after is not erased.
+                // After Terminate the event handle is disposed, so the thread must exit without
+                // calling Reset.
+                if (!_isTerminated) _mre.Reset();
+
                 _isBusy = false;
 
-                // After Terminate the event handle is disposed, so the thread must exit before
-                // calling Reset.
                 if (_isTerminated) return;
-
-                _mre.Reset();
             }
         }
         private void Play()
@@ -254,7 +255,7 @@ namespace WELVANOR.Core.Services.Audio.PlayList
         }
         /// <summary>
         /// Rebuilds the player for the new speaker and resumes at the saved position, for example
-        /// at 12.3 s, only if it was playing.
+        /// at 12.3 s, if it was playing; a paused player keeps that position for its resume.
         /// </summary>
         private void ChangeSpeaker()
         {
@@ -291,6 +292,10 @@ namespace WELVANOR.Core.Services.Audio.PlayList
                 CurrentMessage = AudioPlaybackMessageType.Play;
                 CurrentMessageParameters = new object[1] { newAudioSetting };
                 Play();
+            }
+            else if (oldState == AudioPlaybackState.Paused)
+            {
+                _audioPlayer.Seek(position);
             }
         }
         public double GetPosition()
