@@ -1,48 +1,53 @@
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
 
 namespace WELVANOR.Helpers
 {
-    public class RangeObservableCollection<T> : ObservableCollection<T>
+    /// <summary>
+    /// Events fire only through these new methods. Calls through a List&lt;T&gt; or IList&lt;T&gt;
+    /// reference, AddRange, Insert and the constructor raise none.
+    /// </summary>
+    public class ObservableList<T> : List<T>
     {
-        public RangeObservableCollection() : base()
+        public delegate void ObservableListEventHandler(ObservableList<T> sender, ObservableListChangedEventArgs<T> e);
+
+        public event ObservableListEventHandler ListChanged;
+
+        public ObservableList()
         {
+
         }
 
-        public RangeObservableCollection(IEnumerable<T> collection) : base(collection)
+        public ObservableList(IEnumerable<T> enumerable)
         {
+            base.AddRange(enumerable);
         }
 
-        public RangeObservableCollection(List<T> list) : base(list)
+        new public void Add(T item)
         {
+            base.Add(item);
+            ListChanged?.Invoke(this, new ObservableListChangedEventArgs<T>(ObservableListChangedAction.Add, item));
         }
 
-        /// <summary>
-        /// Replaces the whole contents with the given items and raises a single Reset instead of
-        /// one event per item.
-        /// </summary>
-        public void AddRange(IEnumerable<T> collection)
+        new public void Remove(T item)
         {
-            // Copies a lazy sequence once so it is not enumerated twice.
-            var _collection = collection as System.Collections.Generic.IList<T> ?? new List<T>(collection);
+            // Raised before removal so handlers still find the item in the list. It is raised even
+            // when the item is absent.
+            ListChanged?.Invoke(this, new ObservableListChangedEventArgs<T>(ObservableListChangedAction.Remove, item));
+            base.Remove(item);
+        }
 
-            this.CheckReentrancy();
+        new public void RemoveAt(int index)
+        {
+            // Removes the first equal item, which may sit before index when the list holds
+            // duplicates.
+            Remove(this[index]);
+        }
 
-            //  We can't call any callbacks so clear items
-            ClearItems();
-
-            foreach (var item in _collection)
-            {
-                // Inserting at the end each time keeps the items in their given order.
-                InsertItem(Count, item);
-            }
-
-            // Raised by hand because the item changes above go straight to the list without
-            // notifying.
-            this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(Count)));
-            this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Item[]"));
-            this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        new public void Clear()
+        {
+            base.Clear();
+            // Raised after the list is empty, with no changed item.
+            ListChanged?.Invoke(this, new ObservableListChangedEventArgs<T>(ObservableListChangedAction.Clear));
         }
     }
 }
