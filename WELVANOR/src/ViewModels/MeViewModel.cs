@@ -27,7 +27,7 @@ namespace WELVANOR.ViewModels
                 {
                     // The page can appear before contacts finish loading, so it initialises now
                     // when loading is done and otherwise waits for the load message.
-                    if (A.IsDataLoadCompleted) //Issue #1019: sometimes contacts view page appears before contacts are loaded
+                    if (A.IsDataLoadCompleted)
                     {
                         Device.BeginInvokeOnMainThread(
                             async () =>
