@@ -21,10 +21,10 @@ namespace WELVANOR.Helpers
         {
             // Only 0 (short) and 1 (long) show a notice; any other period value shows nothing, and
             // ShowToastMessage can still suppress either.
-            if(Settings.ToastMessageAppearPeriod == 0)
+            if(Settings.ToastMessageAppearPeriod == (int)ToastPeriod.ShortPeriod)
             {
                 ShortAlert(message);
-            }else if (Settings.ToastMessageAppearPeriod == 1)
+            }else if (Settings.ToastMessageAppearPeriod == (int)ToastPeriod.LongPeriod)
             {
                 LongAlert(message);
             }

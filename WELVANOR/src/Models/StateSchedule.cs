@@ -88,31 +88,31 @@ namespace WELVANOR.Models
             {
                 return StateScheduleType.EmployeeState;
             }
-            else if (Actions.Any(x => x.PhoneActionID == 3) &&
-                     Actions.Any(x => x.PhoneActionID == 1))
+            else if (Actions.Any(x => x.PhoneActionID == (int)PhoneActionID.DNDOn) &&
+                     Actions.Any(x => x.PhoneActionID == (int)PhoneActionID.DNDOff))
             {
                 return StateScheduleType.DND;
             }
-            else if (Actions.Any(x => x.PhoneActionID == 1) && Actions.Count == 1)
+            else if (Actions.Any(x => x.PhoneActionID == (int)PhoneActionID.DNDOff) && Actions.Count == 1)
             {
                 return StateScheduleType.RemoveDND;
             }
-            else if (Actions.Any(x => x.PhoneActionID == 5) &&
-                     Actions.Any(x => x.PhoneActionID == 4))
+            else if (Actions.Any(x => x.PhoneActionID == (int)PhoneActionID.PauseOn) &&
+                     Actions.Any(x => x.PhoneActionID == (int)PhoneActionID.PauseOff))
             {
                 return StateScheduleType.Pause;
             }
-            else if (Actions.Any(x => x.PhoneActionID == 4) && Actions.Count == 1)
+            else if (Actions.Any(x => x.PhoneActionID == (int)PhoneActionID.PauseOff) && Actions.Count == 1)
             {
                 return StateScheduleType.RemovePause;
             }
-            else if (Actions.Any(x => x.PhoneActionID == 7) &&
-                    Actions.Any(x => x.PhoneActionID == 6))
+            else if (Actions.Any(x => x.PhoneActionID == (int)PhoneActionID.CallForwardOn) &&
+                    Actions.Any(x => x.PhoneActionID == (int)PhoneActionID.CallForwardOff))
             {
                 return StateScheduleType.CallForward;
             }
-            else if (Actions.Any(x => x.PhoneActionID == 10) &&
-                     Actions.Any(x => x.PhoneActionID == 11))
+            else if (Actions.Any(x => x.PhoneActionID == (int)PhoneActionID.DualCallOn) &&
+                     Actions.Any(x => x.PhoneActionID == (int)PhoneActionID.DualCallOff))
             {
                 return StateScheduleType.DualCall;
             }
@@ -179,27 +179,27 @@ namespace WELVANOR.Models
                     Mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(action.Extension)
                 };
 
-                if (action.PhoneActionID == 3 && Actions.Any(x => x.PhoneActionID == 1))
+                if (action.PhoneActionID == (int)PhoneActionID.DNDOn && Actions.Any(x => x.PhoneActionID == (int)PhoneActionID.DNDOff))
                 {
                     pair.StateScheduleType = StateScheduleType.DND;
                 }
-                else if (action.PhoneActionID == 5 && Actions.Any(x => x.PhoneActionID == 4))
+                else if (action.PhoneActionID == (int)PhoneActionID.PauseOn && Actions.Any(x => x.PhoneActionID == (int)PhoneActionID.PauseOff))
                 {
                     pair.StateScheduleType = StateScheduleType.Pause;
                 }
-                else if (action.PhoneActionID == 1 && Actions.Where(a => a.Extension == action.Extension).Count() == 1)
+                else if (action.PhoneActionID == (int)PhoneActionID.DNDOff && Actions.Where(a => a.Extension == action.Extension).Count() == 1)
                 {
                     pair.StateScheduleType = StateScheduleType.RemoveDND;
                 }
-                else if (action.PhoneActionID == 4 && Actions.Where(a => a.Extension == action.Extension).Count() == 1)
+                else if (action.PhoneActionID == (int)PhoneActionID.PauseOff && Actions.Where(a => a.Extension == action.Extension).Count() == 1)
                 {
                     pair.StateScheduleType = StateScheduleType.RemovePause;
                 }
-                else if (action.PhoneActionID == 7 && Actions.Any(x => x.PhoneActionID == 6))
+                else if (action.PhoneActionID == (int)PhoneActionID.CallForwardOn && Actions.Any(x => x.PhoneActionID == (int)PhoneActionID.CallForwardOff))
                 {
                     pair.StateScheduleType = StateScheduleType.CallForward;
                 }
-                else if (action.PhoneActionID == 10 && Actions.Any(x => x.PhoneActionID == 11))
+                else if (action.PhoneActionID == (int)PhoneActionID.DualCallOn && Actions.Any(x => x.PhoneActionID == (int)PhoneActionID.DualCallOff))
                 {
                    pair.StateScheduleType = StateScheduleType.DualCall;
                 }
@@ -414,13 +414,13 @@ namespace WELVANOR.Models
             {
                 BeginAction = false,
                 Extension = mivoNixem.MobileOrExtension,
-                PhoneActionID = 1 // DND Off
+                PhoneActionID = (int)PhoneActionID.DNDOff // DND Off
             });
             StateSchedule.Actions.Add(new StateScheduleAction()
             {
                 BeginAction = true,
                 Extension = mivoNixem.MobileOrExtension,
-                PhoneActionID = 3 // DND On
+                PhoneActionID = (int)PhoneActionID.DNDOn // DND On
             });
         }
 
@@ -433,7 +433,7 @@ namespace WELVANOR.Models
             {
                 BeginAction = true,
                 Extension = mivoNixem.MobileOrExtension,
-                PhoneActionID = 1 // DND Off
+                PhoneActionID = (int)PhoneActionID.DNDOff // DND Off
             });
         }
 
@@ -447,13 +447,13 @@ namespace WELVANOR.Models
             {
                 BeginAction = false,
                 Extension = mivoNixem.MobileOrExtension,
-                PhoneActionID = 4
+                PhoneActionID = (int)PhoneActionID.PauseOff
             });
             StateSchedule.Actions.Add(new StateScheduleAction()
             {
                 BeginAction = true,
                 Extension = mivoNixem.MobileOrExtension,
-                PhoneActionID = 5
+                PhoneActionID = (int)PhoneActionID.PauseOn
             });
         }
 
@@ -463,7 +463,7 @@ namespace WELVANOR.Models
             {
                 BeginAction = true,
                 Extension = mivoNixem.MobileOrExtension,
-                PhoneActionID = 4 // UNPAUSE
+                PhoneActionID = (int)PhoneActionID.PauseOff // UNPAUSE
             });
         }
 
@@ -477,7 +477,7 @@ namespace WELVANOR.Models
             {
                 BeginAction = true,
                 Extension = mivoNixem.MobileOrExtension,
-                PhoneActionID = 7, // CFWD
+                PhoneActionID = (int)PhoneActionID.CallForwardOn, // CFWD
                 Parameters = new List<StateScheduleParameter>
                 {
                     new StateScheduleParameter
@@ -491,7 +491,7 @@ namespace WELVANOR.Models
             {
                 BeginAction = false,
                 Extension = mivoNixem.MobileOrExtension,
-                PhoneActionID = 6 // CFWD OFF
+                PhoneActionID = (int)PhoneActionID.CallForwardOff // CFWD OFF
             });
         }
 
@@ -505,7 +505,7 @@ namespace WELVANOR.Models
             {
                 BeginAction = true,
                 Extension = mivoNixem.MobileOrExtension,
-                PhoneActionID = 10, // Dualcall ON
+                PhoneActionID = (int)PhoneActionID.DualCallOn, // Dualcall ON
                 Parameters = new List<StateScheduleParameter>
                 {
                     new StateScheduleParameter
@@ -519,7 +519,7 @@ namespace WELVANOR.Models
             {
                 BeginAction = false,
                 Extension = mivoNixem.MobileOrExtension,
-                PhoneActionID = 11 // Dualcall OFF
+                PhoneActionID = (int)PhoneActionID.DualCallOff // Dualcall OFF
             });
         }
 

@@ -17,7 +17,7 @@ namespace WELVANOR.Styles
         {
             // A stored option of 0 is resolved against the device theme here, so CurrentAppTheme
             // starts as a concrete theme.
-            CurrentAppTheme = (int)Helpers.Settings.ThemeOption == 0 ? GetDeviceDefaultTheme() : Helpers.Settings.ThemeOption;
+            CurrentAppTheme = Helpers.Settings.ThemeOption == Theme.DeviceDefault ? GetDeviceDefaultTheme() : Helpers.Settings.ThemeOption;
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace WELVANOR.Styles
 
             var currentApplicationResources = Application.Current.Resources;
             ResourceDictionary selectedTheme = null;
-            Theme calculatedAppTheme = (int)theme == 0 ? GetDeviceDefaultTheme() : theme;
+            Theme calculatedAppTheme = theme == Theme.DeviceDefault ? GetDeviceDefaultTheme() : theme;
 
             switch (calculatedAppTheme)
             {
@@ -82,8 +82,7 @@ namespace WELVANOR.Styles
         private Theme GetDeviceDefaultTheme()
         {
             // Anything other than Dark, including an unspecified theme, falls back to Light.
-            var theme = Xamarin.Forms.Application.Current.RequestedTheme;
-            switch (theme)
+            switch (Xamarin.Forms.Application.Current.RequestedTheme)
             {
                 case OSAppTheme.Dark:
                     return Theme.Dark;
@@ -98,7 +97,7 @@ namespace WELVANOR.Styles
         {
             // Covers CurrentAppTheme being set to 0 from outside by resolving it against the
             // device.
-            if ((int)CurrentAppTheme == 0)
+            if (CurrentAppTheme == Theme.DeviceDefault)
                 return GetDeviceDefaultTheme();
 
             return CurrentAppTheme;

@@ -47,8 +47,8 @@ namespace WELVANOR.ViewModels
         {
             // The period is stored as an int: 1 means long, any other value reads as short;
             // writing stores 1 or 0.
-            get => Settings.ToastMessageAppearPeriod == 1 ? true : false;
-            set => Settings.ToastMessageAppearPeriod = value == true ? 1 : 0;
+            get => Settings.ToastMessageAppearPeriod == (int)ToastPeriod.LongPeriod;
+            set => Settings.ToastMessageAppearPeriod = (int)(value ? ToastPeriod.LongPeriod : ToastPeriod.ShortPeriod);
         }
         #endregion -- Public properties --
     }

@@ -79,9 +79,8 @@ namespace WELVANOR.Core.Services.Audio.PlayList
             _audioPlayerFactory = audioPlayerFactory;
             _shouldTerminate = false;
 
-            ParameterizedThreadStart pts = new ParameterizedThreadStart(ThreadMain);
             // Background thread, so it never keeps the process alive on shutdown.
-            _thread = new Thread(pts);
+            _thread = new Thread(new ParameterizedThreadStart(ThreadMain));
             _thread.Name = _threadName;
             _thread.IsBackground = true;
             _thread.Start();
@@ -185,7 +184,7 @@ namespace WELVANOR.Core.Services.Audio.PlayList
                 Log("Waiting over gate inside loop...");
 
                 // Infinite wait; the loop only moves on when SendMessage sets the gate.
-                if (_synchronizer.WaitOne(-1))
+                if (_synchronizer.WaitOne(Timeout.Infinite))
                 {
                     Log("Resetting gate lock before processing the message queue...", null);
 
