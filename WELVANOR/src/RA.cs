@@ -25,8 +25,8 @@ namespace WELVANOR
         {
             // Stored in the application resource dictionary under the type name, so it is null
             // until something assigns it.
-            get => Application.Current.Resources[nameof(AppInitializer).ToString()] as AppInitializer;
-            set => Application.Current.Resources[nameof(AppInitializer).ToString()] = value;
+            get => Application.Current.Resources[nameof(AppInitializer)] as AppInitializer;
+            set => Application.Current.Resources[nameof(AppInitializer)] = value;
         }
         public static ThemeManager TM => ThemeManager.I;
         public static ToastHelper T => ToastHelper.Instance;
@@ -35,8 +35,8 @@ namespace WELVANOR
         public static BackendDataUri Uri => BackendDataUri.Instance;
         public static AllowedOperations AllowedOperations
         {
-            get => Application.Current.Resources[nameof(AllowedOperations).ToString()] as AllowedOperations;
-            set => Application.Current.Resources[nameof(AllowedOperations).ToString()] = value;
+            get => Application.Current.Resources[nameof(AllowedOperations)] as AllowedOperations;
+            set => Application.Current.Resources[nameof(AllowedOperations)] = value;
         }
         public static ColorHelper C => ColorHelper.I;
         /// <summary>

@@ -120,8 +120,7 @@ namespace WELVANOR.Base
 					publisheventsact.Add("PublishEvents",
 						(object data) =>
 						{
-							dynamic json = data;
-							JArray arr = (JArray)json;
+							var arr = (JArray)data;
 							AsteriskEventsHandler.InterpretJArryData(arr);
 							return;
 						});
@@ -129,16 +128,16 @@ namespace WELVANOR.Base
 					// The company id is captured when the manager is created. A later change to
 					// Settings.CompanyID has no effect until this manager is rebuilt, as
 					// AppInitializer does at each login.
-					var resp = new SubscribeResponseArgument()
+					var subscribeArgument = new SubscribeResponseArgument()
 					{
 						Function = "SubscribeWithCompany",
 						Parameters = new object[] { Settings.CompanyID }
 					};
-					var unsubresp = new SubscribeResponseArgument()
+					var unsubscribeArgument = new SubscribeResponseArgument()
 					{
 						Function = "Unsubscribe"
 					};
-					asteriskconnectionmanager = new ConnectionManager(Endpoint.Instance.WsAsteriskUrl, publisheventsact, resp, unsubresp)
+					asteriskconnectionmanager = new ConnectionManager(Endpoint.Instance.WsAsteriskUrl, publisheventsact, subscribeArgument, unsubscribeArgument)
 					{
 						Log = LogHelper.CreateTagInstance("Asterisk-ConnectionManager", LogTagType.AsterisksConnection)
 					};
@@ -163,8 +162,7 @@ namespace WELVANOR.Base
 					publisheventsact.Add("PublishEvents",
 						(object data) =>
 						{
-							dynamic json = data;
-							JArray arr = (JArray)json;
+							var arr = (JArray)data;
 							CommunicatorEventsHandler.InterpretJArryData(arr);
 							return;
 						});
@@ -172,8 +170,7 @@ namespace WELVANOR.Base
 					publisheventsact.Add("NotifyEmployeeStateChange",
 						(object data) =>
 						{
-							dynamic json = data;
-							JArray arr = (JArray)json;
+							var arr = (JArray)data;
 							CommunicatorEventsHandler.InterpretNotifyEmployeeStateChange(arr);
 							return;
 						});
@@ -181,22 +178,21 @@ namespace WELVANOR.Base
 					publisheventsact.Add("NotifyDefaultExtensionChanged",
 						(object data) =>
 						{
-							dynamic json = data;
-							JArray arr = (JArray)json;
+							var arr = (JArray)data;
 							CommunicatorEventsHandler.InterpretNotifyDefaultExtensionChanged(arr);
 							return;
 						});
 
-					var resp = new SubscribeResponseArgument()
+					var subscribeArgument = new SubscribeResponseArgument()
 					{
 						Function = "SubscribeWithCompany",
 						Parameters = new object[] { Settings.CompanyID }
 					};
-					var unsubresp = new SubscribeResponseArgument()
+					var unsubscribeArgument = new SubscribeResponseArgument()
 					{
 						Function = "Unsubscribe"
 					};
-					communicatorconnectionmanager = new ConnectionManager(Endpoint.Instance.WsCommunicatorUrl, publisheventsact, resp, unsubresp)
+					communicatorconnectionmanager = new ConnectionManager(Endpoint.Instance.WsCommunicatorUrl, publisheventsact, subscribeArgument, unsubscribeArgument)
 					{
 						Log = LogHelper.CreateTagInstance("Communicator-ConnectionManager", LogTagType.CommunicatorConnection)
 					};

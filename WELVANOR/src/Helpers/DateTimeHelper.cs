@@ -331,7 +331,7 @@ namespace WELVANOR.Helpers
         /// </summary>
         public Double GetDifferenceBySeconds(DateTime dateTime1, DateTime datetime2)
         {
-            TimeSpan ts = (TimeSpan)(dateTime1 - datetime2);
+            TimeSpan ts = dateTime1 - datetime2;
             return ts.TotalSeconds;
         }
 
@@ -358,7 +358,7 @@ namespace WELVANOR.Helpers
         /// </summary>
         public Double GetDifferenceByMinutes(DateTime dateTime1, DateTime datetime2)
         {
-            TimeSpan ts = (TimeSpan)(dateTime1 - datetime2);
+            TimeSpan ts = dateTime1 - datetime2;
             return ts.TotalMinutes;
         }
 
@@ -383,7 +383,7 @@ namespace WELVANOR.Helpers
         /// </summary>
         public Double GetDifferenceByHours(DateTime dateTime1, DateTime datetime2)
         {
-            TimeSpan ts = (TimeSpan)(dateTime1 - datetime2);
+            TimeSpan ts = dateTime1 - datetime2;
             return ts.TotalHours;
         }
 

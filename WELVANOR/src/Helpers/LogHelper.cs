@@ -74,7 +74,7 @@ namespace WELVANOR.Helpers {  public class LogHelper
         {
             foreach (KeyValuePair<string, LogHelper> pair in LogHelper.Dictionary)
             {
-                LogHelper log = pair.Value as LogHelper;
+                LogHelper log = pair.Value;
 
                 if (log.LogTagType == tagType)
                     log.IsEnabled = GetIsEnabledPreferences(tagType);
@@ -169,16 +169,16 @@ namespace WELVANOR.Helpers {  public class LogHelper
             int logMaxLen = 1000;
             // Integer division: 1999 characters gives 1 and is logged whole. 2500 gives 2, so
             // chunks are 0–1000, 1000–2000 and 2000–2500.
-            var length = veryLongString.Length / logMaxLen;
+            var chunkCount = veryLongString.Length / logMaxLen;
 
-            if(length <= 1)
+            if(chunkCount <= 1)
                 Log(logType, tag, veryLongString);
             else
             {
                 Warn(tag, "------------------ Start of LongLog() ------------------");
                 // The bound is inclusive, so a length that is an exact multiple, such as 3000,
                 // logs a final empty chunk.
-                for (var i = 0; i <= length; i++)
+                for (var i = 0; i <= chunkCount; i++)
                 {
                     int start = i * logMaxLen;
                     int end = (i + 1) * logMaxLen;
@@ -188,7 +188,7 @@ namespace WELVANOR.Helpers {  public class LogHelper
             }
 
             // Uses the same test as the split above, so markers appear only around chunked output.
-            if (length > 1)
+            if (chunkCount > 1)
                 Warn(tag, "------------------ End of LongLog() ------------------");
         }
 

@@ -67,10 +67,9 @@ namespace WELVANOR.Main
                                 mainPage.Detail = mainPage.HomePage;
                             };
 
-                            var targetPage = (Page)page;
-                            targetPage.Title = pageMenuItem.Title;
+                            page.Title = pageMenuItem.Title;
 
-                            mainPage.Detail = new NavigationPage(targetPage);
+                            mainPage.Detail = new NavigationPage(page);
                         }
 
                         mainPage.IsPresented = false;

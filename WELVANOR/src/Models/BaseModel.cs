@@ -15,9 +15,7 @@ namespace WELVANOR.Models
         /// </summary>
         protected async Task<DataResponseResult> HttpRequestAsync(BackendDataUri backendDataUri, HttpMethodType httpMethod, dynamic dataContent = null, UserAuth userAuth = null)
         {
-            DataRequest dataRequest = new DataRequest(backendDataUri, userAuth);
-            DataResponseResult drr = await dataRequest.RequestDataAsync(httpMethod, dataContent);
-            return drr;
+            return await new DataRequest(backendDataUri, userAuth).RequestDataAsync(httpMethod, dataContent);
         }
 
         public override string ToString()

@@ -530,8 +530,7 @@ namespace WELVANOR.Models {
             // Prefers the default item, then the first extension, then any item; throws on an
             // empty list.
             var mivonixem = Mivonixems.FirstOrDefault(x => x.IsDefault) ?? Mivonixems.FirstOrDefault(x => x.PhoneType == PhoneType.Extension) ?? Mivonixems.FirstOrDefault();
-            var ext = mivonixem.MobileOrExtension;
-            return ext;
+            return mivonixem.MobileOrExtension;
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace WELVANOR.Models
                             Convert.ToBase64String(
                                 Encoding.UTF8.GetBytes(UserAuth.Default.Username + ":" + UserAuth.Default.Password)));
 
-                    client.DefaultRequestHeaders.Add("DeviceType", Device.RuntimePlatform.ToString());
+                    client.DefaultRequestHeaders.Add("DeviceType", Device.RuntimePlatform);
                     
                     // ResponseHeadersRead lets the body be streamed straight into the file instead
                     // of buffered in memory first.

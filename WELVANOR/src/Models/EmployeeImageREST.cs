@@ -40,12 +40,10 @@ namespace WELVANOR.Models
             var imageSource = ImageSource.FromStream(() =>
             {
                 byte[] imageAsBytes = Convert.FromBase64String(DataModel.EmployeePicture);
-                var stream = new MemoryStream(imageAsBytes);
-                return stream;
+                return new MemoryStream(imageAsBytes);
             });
 
-            var imageUri = new ImageUri(false) {ImageSource = imageSource};
-            return imageUri;
+            return new ImageUri(false) {ImageSource = imageSource};
         }
     }
 }

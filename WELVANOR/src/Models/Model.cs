@@ -56,8 +56,7 @@ namespace WELVANOR.Models
             try
             {
                 log.Info($"Trying to interpret json of {BackendDataUri.LogDataType}");
-                var str = r.JsonDataString;
-                var jsonData = OnParsingData(str);
+                var jsonData = OnParsingData(r.JsonDataString);
                 DataModel = InterpretDataModel(jsonData);
                 log.Info($"json of {BackendDataUri.LogDataType} interpreted successfully");
             }

@@ -56,9 +56,7 @@ namespace WELVANOR.Models
             {
                 log.Info(nameof(ModelCollection<T>), "Trying to interpret json of " + BackendDataUri.LogDataType);
 
-                var jsonString = result.JsonDataString;
-
-                foreach (JObject item in OnParsingData(jsonString).Children<JObject>())
+                foreach (JObject item in OnParsingData(result.JsonDataString).Children<JObject>())
                 {
                     // Kept outside the loop so the error report can include the element that
                     // failed to interpret.

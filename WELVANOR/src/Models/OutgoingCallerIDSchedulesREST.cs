@@ -32,9 +32,7 @@ namespace WELVANOR.Models
             // StartTime must be "HH:mm" in 24-hour form, for example "07:45"; other text throws
             // and stops interpretation of the rest of the list.
             if (!string.IsNullOrEmpty(obj.StartTime))
-                obj.StartTimeSpan = Convert.ToDateTime(
-                        DateTime.ParseExact(obj.StartTime, "HH:mm", CultureInfo.InvariantCulture))
-                        .TimeOfDay;
+                obj.StartTimeSpan = DateTime.ParseExact(obj.StartTime, "HH:mm", CultureInfo.InvariantCulture).TimeOfDay;
 
             obj.MobileInfo = this.Mobile;
             // Matches by number against the caller ID list already loaded; null when it is not
@@ -45,9 +43,9 @@ namespace WELVANOR.Models
         /// <summary>
         /// Sets Mobile first so RequestAsync builds the address for this phone.
         /// </summary>
-        public async Task<DataResponseResult> RequestSchedules(Mivonixem mobileNumber)
+        public async Task<DataResponseResult> RequestSchedules(Mivonixem mobile)
         {
-            this.Mobile = mobileNumber;
+            this.Mobile = mobile;
             return await RequestAsync();
         }
     }

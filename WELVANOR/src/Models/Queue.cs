@@ -285,8 +285,8 @@ namespace WELVANOR.Models
         /// </summary>
         public int Priority { get { return priority; } set { SetProperty(ref priority, Parent.RegulatePriority(value)); } }
 
-        Mivonixem phoneietem;
-        public Mivonixem Mivonixem { get { return phoneietem; } set { SetProperty(ref phoneietem, value); } }
+        Mivonixem mivonixem;
+        public Mivonixem Mivonixem { get { return mivonixem; } set { SetProperty(ref mivonixem, value); } }
 
         bool iseditable;
         public bool IsEditable { get { return iseditable; } set { SetProperty(ref iseditable, value); } }
@@ -335,8 +335,7 @@ namespace WELVANOR.Models
 
             if (await Application.Current.MainPage.DisplayAlert(AppResources.DeleteConfirmation, confirmationMessage, AppResources.Yes, AppResources.No))
             {
-                var queuemembeaction = new QueueMemberActionREST(this);
-                var response = await queuemembeaction.Delete();
+                var response = await new QueueMemberActionREST(this).Delete();
 
                 if (response.IsSuccessDataRetrieved)
                 {

@@ -73,7 +73,7 @@ namespace WELVANOR.Services
             httpClient.DefaultRequestHeaders.Authorization = authorization;
 
 
-            httpClient.DefaultRequestHeaders.Add("DeviceType", Device.RuntimePlatform.ToString());
+            httpClient.DefaultRequestHeaders.Add("DeviceType", Device.RuntimePlatform);
 
             var httpMethod = GetHttpMethod(httpMethodType);
             HttpResponseMessage response = null;

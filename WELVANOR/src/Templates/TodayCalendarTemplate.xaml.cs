@@ -40,8 +40,8 @@ namespace WELVANOR.Templates
 
         static void ItemsSorucePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var explan = bindable as TodayCalendarTemplate;
-            explan.Draw(explan.ItemsSource, Settings.TodayCalendarDefaultHours);
+            var template = bindable as TodayCalendarTemplate;
+            template.Draw(template.ItemsSource, Settings.TodayCalendarDefaultHours);
         }
 
         /// <summary>
@@ -101,10 +101,10 @@ namespace WELVANOR.Templates
                     // gets zero width.
                     graphicLine.WidthRequest = chart.Width * diffHour / shownHours;
 
-                    double movingWidth = (currentCalendarTakesShownDate.DateTime1 - todayCalendarsShownTimes.DateTime1).TotalHours;
+                    double offsetHours = (currentCalendarTakesShownDate.DateTime1 - todayCalendarsShownTimes.DateTime1).TotalHours;
                     // The offset is the hours from the window start, scaled to the bar width. With
                     // a 300-wide bar, 5 hours and an event starting 2 hours in, the offset is 120.
-                    graphicLine.TranslationX = movingWidth * chart.Width / shownHours;
+                    graphicLine.TranslationX = offsetHours * chart.Width / shownHours;
                 }
             }
 
@@ -173,7 +173,7 @@ namespace WELVANOR.Templates
         public HorizontalChartLine()
         {
             this.HeightRequest = (Application.Current.Resources["ScreenWRatio04"] as ScreenWRatio).Value;
-            this.CornerRadius = (int)(Application.Current.Resources["ScreenWRatio04"] as ScreenWRatio).IntHalfValue;
+            this.CornerRadius = (Application.Current.Resources["ScreenWRatio04"] as ScreenWRatio).IntHalfValue;
             this.VerticalOptions = LayoutOptions.Center;
             this.HorizontalOptions = LayoutOptions.Start;
             this.IsEnabled = false;

@@ -480,8 +480,7 @@ namespace WELVANOR.ViewModels
         public string GetInvisibleContactsIdAsString()
         {
             var invisibleContactsID = Contacts.Collection.Where(x => x.IsVisible == false).Select(x => x.FakeID).ToList();
-            var json = JsonConvert.SerializeObject(invisibleContactsID);
-            return json;
+            return JsonConvert.SerializeObject(invisibleContactsID);
         }
 
         /// <summary>
@@ -502,8 +501,7 @@ namespace WELVANOR.ViewModels
         public string GetInvisibleGroupsIdAsString()
         {
             var invisibleGroupsId = ContactsGroups.Where(x => x.IsVisible == false).Select(x => x.Key).ToList();
-            var json = JsonConvert.SerializeObject(invisibleGroupsId);
-            return json;
+            return JsonConvert.SerializeObject(invisibleGroupsId);
         }
         public List<string> GetInvisibleGroupsIdAsList()
         {
@@ -521,10 +519,9 @@ namespace WELVANOR.ViewModels
         /// </summary>
         public string GetFavoriteContactsIdAsString()
         {
-            var invisibleGroupsId = Contacts.Collection.Where(x => x.IsFavorite == true).Select(x => x.FakeID).OrderBy(x => x).ToList();
+            var favoriteContactsId = Contacts.Collection.Where(x => x.IsFavorite == true).Select(x => x.FakeID).OrderBy(x => x).ToList();
 
-            var json = JsonConvert.SerializeObject(invisibleGroupsId);
-            return json;
+            return JsonConvert.SerializeObject(favoriteContactsId);
         }
 
         public List<string> GetFavoriteContactsIdAsList()

@@ -30,7 +30,7 @@ namespace WELVANOR.ViewModels
 			// Checks permission for take photo if it is not granted it can't take photo or it will be throw unauthorizedexception
 			if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
 			{
-				await ((Page)MainPage).DisplayAlert(
+				await MainPage.DisplayAlert(
 				AppResources.NoCamera,
 				AppResources.NoCameraAvailable + ".",
 				AppResources.Ok);
@@ -101,7 +101,7 @@ namespace WELVANOR.ViewModels
 			// opens.
 			if (!CrossMedia.Current.IsPickPhotoSupported)
 			{
-				await ((Page)MainPage).DisplayAlert(
+				await MainPage.DisplayAlert(
 				AppResources.PhotosNotSupported,
 				":( " + AppResources.PermissionNotGrantedToPhotos + ".",
 				AppResources.Ok);
@@ -169,7 +169,7 @@ namespace WELVANOR.ViewModels
                         }
                         else
                         {
-                            await ((Page)MainPage).DisplayAlert(
+                            await MainPage.DisplayAlert(
                                 AppResources.FailedToUpload,
                                 AppResources.FailedToUploadMessage,
                                 AppResources.Ok);
@@ -191,7 +191,7 @@ namespace WELVANOR.ViewModels
 		public async Task DeletePhotoAsync()
 		{
 			// Nothing happens unless the user confirms.
-			if (!await ((Page)MainPage).DisplayAlert(
+			if (!await MainPage.DisplayAlert(
 			   AppResources.DeleteConfirmation,
 			   AppResources.PhotoDeleteConfirmationMessage,
 			   AppResources.Yes,
@@ -217,7 +217,7 @@ namespace WELVANOR.ViewModels
 				else
 				{
 
-					await ((Page)MainPage).DisplayAlert(
+					await MainPage.DisplayAlert(
 							AppResources.FailedToDelete,
 							AppResources.FailedToDeleteMessage,
 							AppResources.Ok);

@@ -33,9 +33,7 @@ namespace WELVANOR.ViewModels
 				
 				IsBusy = true;
 
-				var p = new SendGroupSMSPage(selectedGroup);
-
-				await PushModalAsync(p);
+				await PushModalAsync(new SendGroupSMSPage(selectedGroup));
 
 				// Busy is cleared once the modal push completes, not when the page closes.
 				IsBusy = false;

@@ -82,8 +82,7 @@ namespace WELVANOR.ViewModels
             // from the saved culture id.
             for (int k = 0; k < Collection.Count; k++)
             {
-                var it = Collection[k];
-                it.FakeIndex = k;
+                Collection[k].FakeIndex = k;
             }
             // An unknown or missing saved culture falls back to the first entry, English.
             var selectedLang = Collection.FirstOrDefault(x => x.LanguageCultureID == Settings.LanguageCultureID);

@@ -64,8 +64,7 @@ namespace WELVANOR.ViewModels
             {
                 // Every assigned value passes through the queue's own priority rules before it is
                 // stored.
-                int v = Queue.RegulatePriority(value);
-                SetProperty(ref priority, v);
+                SetProperty(ref priority, Queue.RegulatePriority(value));
             }
         }
 
@@ -147,7 +146,7 @@ namespace WELVANOR.ViewModels
             string msg = $"{Resx.AppResources.DoYouWantAddAgent}: \n{item.AvailableName} - {item.MobileOrExtension}\n{Resx.AppResources.Priority}: {Priority}\n{Resx.AppResources.To} {Queue.Title} {Resx.AppResources.queue_}?";
             if (await DisplayAlert(Resx.AppResources.Adding + " !", msg, Resx.AppResources.Yes, Resx.AppResources.No))
             {
-                QueueMemberActionREST querymember = new QueueMemberActionREST(new QueueMember()
+                QueueMemberActionREST memberAction = new QueueMemberActionREST(new QueueMember()
                 {
                     Parent = Queue,
                     MobileOrExtension = item.MobileOrExtension,
@@ -155,7 +154,7 @@ namespace WELVANOR.ViewModels
                     Mivonixem = item
                 });
 
-                Services.DataResponseResult res = await querymember.Add();
+                Services.DataResponseResult res = await memberAction.Add();
                 if (res.IsSuccessDataRetrieved)
                 {
                     await PopModalAsync();

@@ -178,7 +178,7 @@ namespace WELVANOR.ViewModels
 
             Collection = Collection.OrderByDescending((x) => x.Starttime).ToList();
 
-            Collection = Collection.Take((int)Settings.QueueCallHistoryRowsCount).ToList();
+            Collection = Collection.Take(Settings.QueueCallHistoryRowsCount).ToList();
 
             // Set after the cap, so it reflects only what is shown.
             NoAvailableData = Collection.Count == 0 ? true : false;

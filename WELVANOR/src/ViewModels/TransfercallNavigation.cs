@@ -50,8 +50,7 @@ namespace WELVANOR.ViewModels
         {
             if(this.popPageTask != null)
             {
-                var result = await this.popPageTask;
-                return result;
+                return await this.popPageTask;
             }
 
             popPageTask = this.PopModalPageAsync();
@@ -85,8 +84,7 @@ namespace WELVANOR.ViewModels
         {
             if (this.popPageTask != null)
             {
-                var result = await this.popPageTask;
-                return result;
+                return await this.popPageTask;
             }
 
             popPageTask = this.PopModalTwoPagesAsync(lineNumber, caller);
@@ -117,8 +115,7 @@ namespace WELVANOR.ViewModels
         {
             if (this.popPageTask != null)
             {
-                var result = await this.popPageTask;
-                return result;
+                return await this.popPageTask;
             }
 
             popPageTask = this.PopModalAllPagesAsync(lineNumber, caller);

@@ -210,7 +210,7 @@ namespace WELVANOR.ViewModels
 
                 // A blind transfer moves the other side of the call (OtherChannel), while
                 // AttendedTransferStart uses the holder's own Channel.
-                DataResponseResult res = await TransfercallAction.Transfer(queueNumber.ToString(), TransfercallInitiateEvent.OtherChannel);
+                DataResponseResult res = await TransfercallAction.Transfer(queueNumber, TransfercallInitiateEvent.OtherChannel);
 
                 if (res.IsSuccessDataRetrieved)
                 {

@@ -15,7 +15,7 @@ namespace WELVANOR.Views
         Grid mainGrid;
         Label dialledNumberLabel, dailledNameLabel;
         Button button00, button01, button02, button03, button04, button05, button06, button07, button08, button09;
-        ExtendedButton buttonCo, buttonCa;
+        ExtendedButton contactsButton, callButton;
 
         public DialerPage()
         {
@@ -42,7 +42,7 @@ namespace WELVANOR.Views
             digitButtonStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.Center });
             Resources.Add("digitButtonStyle", digitButtonStyle);
 
-            Title = (string)((IMarkupExtension)new TranslateExtension { Text = "Dialer" }).ProvideValue(null);
+            Title = (string)new TranslateExtension { Text = "Dialer" }.ProvideValue(null);
             BindingContext = new DialerViewModel();
 
             mainGrid = new Grid { RowSpacing = 0 };
@@ -115,21 +115,21 @@ namespace WELVANOR.Views
             button00 = CreateDigitButton("0", 7, 2);
             mainGrid.Children.Add(button00);
 
-            buttonCo = new ExtendedButton
+            contactsButton = new ExtendedButton
             {
                 BackgroundColor = Color.FromRgb(112, 146, 190),
                 Style = (Style)FindStaticResource("digitButtonStyle"),
                 Text = "\uF064"
             };
-            Grid.SetRow(buttonCo, 8);
-            Grid.SetColumn(buttonCo, 1);
-            buttonCo.SetBinding(Button.CommandProperty, "OpenLocalContactsCommand");
-            buttonCo.SetValue(ExtendedButton.ExtendedFontFamilyProperty, ExtendedFontFamily.Fontello);
-            buttonCo.SetBinding(Button.FontSizeProperty, new Binding("Value", source: FindStaticResource("ScreenWRatio28")));
-            buttonCo.SetDynamicResource(Button.TextColorProperty, "LightTernaryTextColor");
-            mainGrid.Children.Add(buttonCo);
+            Grid.SetRow(contactsButton, 8);
+            Grid.SetColumn(contactsButton, 1);
+            contactsButton.SetBinding(Button.CommandProperty, "OpenLocalContactsCommand");
+            contactsButton.SetValue(ExtendedButton.ExtendedFontFamilyProperty, ExtendedFontFamily.Fontello);
+            contactsButton.SetBinding(Button.FontSizeProperty, new Binding("Value", source: FindStaticResource("ScreenWRatio28")));
+            contactsButton.SetDynamicResource(Button.TextColorProperty, "LightTernaryTextColor");
+            mainGrid.Children.Add(contactsButton);
 
-            buttonCa = new ExtendedButton
+            callButton = new ExtendedButton
             {
                 AutomationId = "buttonCall",
                 BackgroundColor = Color.FromRgb(118, 214, 114),
@@ -137,13 +137,13 @@ namespace WELVANOR.Views
                 Text = "\uE84A",
                 TextColor = Color.WhiteSmoke
             };
-            Grid.SetRow(buttonCa, 8);
-            Grid.SetColumn(buttonCa, 2);
-            buttonCa.SetBinding(Button.CommandProperty, "PlacePhoneCallCommand");
-            buttonCa.SetValue(ExtendedButton.ExtendedFontFamilyProperty, ExtendedFontFamily.Fontello);
-            buttonCa.SetBinding(Button.FontSizeProperty, new Binding("Value", source: FindStaticResource("ScreenWRatio36")));
-            buttonCa.SetBinding(VisualElement.IsEnabledProperty, new Binding("IsBusy", converter: (IValueConverter)FindStaticResource("InverseBoolean")));
-            mainGrid.Children.Add(buttonCa);
+            Grid.SetRow(callButton, 8);
+            Grid.SetColumn(callButton, 2);
+            callButton.SetBinding(Button.CommandProperty, "PlacePhoneCallCommand");
+            callButton.SetValue(ExtendedButton.ExtendedFontFamilyProperty, ExtendedFontFamily.Fontello);
+            callButton.SetBinding(Button.FontSizeProperty, new Binding("Value", source: FindStaticResource("ScreenWRatio36")));
+            callButton.SetBinding(VisualElement.IsEnabledProperty, new Binding("IsBusy", converter: (IValueConverter)FindStaticResource("InverseBoolean")));
+            mainGrid.Children.Add(callButton);
 
             var deleteBackgroundLabel = new ExtendedLabel
             {

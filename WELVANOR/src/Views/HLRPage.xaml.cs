@@ -248,7 +248,7 @@ namespace WELVANOR.Views
         {
             // ProvideValue is called with no service provider, so the extension must not depend on
             // one.
-            return ((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return new TranslateExtension { Text = key }.ProvideValue(null);
         }
     }
 }

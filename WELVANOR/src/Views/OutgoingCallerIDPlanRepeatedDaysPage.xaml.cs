@@ -29,9 +29,7 @@ namespace WELVANOR.Views
 
         void ThreeChoice_Toggled(object sender, EventArgs e)
         {
-            var s = threeChoiceSwitcher;
-
-            if (s.Text1IsToggled)
+            if (threeChoiceSwitcher.Text1IsToggled)
             {
                 mondaySwitch.IsToggled = true;
                 tuesdaySwitch.IsToggled = true;
@@ -41,7 +39,7 @@ namespace WELVANOR.Views
                 saturdaySwitch.IsToggled = false;
                 sundaySwitch.IsToggled = false;
             }
-            else if (s.Text2IsToggled)
+            else if (threeChoiceSwitcher.Text2IsToggled)
             {
                 mondaySwitch.IsToggled = true;
                 tuesdaySwitch.IsToggled = true;

@@ -34,8 +34,6 @@ namespace WELVANOR.Core.Services.Audio.PlayList
         /// </summary>
         public MemoryStream GetAudioStream()
         {
-            MemoryStream memoryStream = new MemoryStream();
-
             byte[] buffer = null;
 
             using (FileStream fileStream = new FileStream(FileName, FileMode.Open,
@@ -45,10 +43,8 @@ namespace WELVANOR.Core.Services.Audio.PlayList
                     buffer = binaryReader.ReadBytes((int)fileStream.Length);
             }
 
-            // The first MemoryStream is replaced here; callers receive one wrapping the file
-            // bytes, positioned at zero.
-            memoryStream = new MemoryStream(buffer);
-            return memoryStream;
+            // Callers receive a MemoryStream wrapping the file bytes, positioned at zero.
+            return new MemoryStream(buffer);
         }
     }
 }
