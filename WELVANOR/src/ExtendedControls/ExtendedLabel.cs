@@ -50,20 +50,20 @@ namespace WELVANOR.ExtendedControls
 
         static void IsClickablePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var layout = (ExtendedLabel)bindable;
+            var label = (ExtendedLabel)bindable;
 
             if ((bool)newValue)
             {
                 // Adds only while its own tap recognizer is not attached, so setting true repeatedly
                 // never stacks a second copy.
-                if (!layout.GestureRecognizers.Contains(layout.tapGestureRecognizer))
+                if (!label.GestureRecognizers.Contains(label.tapGestureRecognizer))
                 {
-                    layout.GestureRecognizers.Add(layout.tapGestureRecognizer);
+                    label.GestureRecognizers.Add(label.tapGestureRecognizer);
                 }
             }
             else
             {
-                layout.GestureRecognizers.Remove(layout.tapGestureRecognizer);
+                label.GestureRecognizers.Remove(label.tapGestureRecognizer);
             }
         }
 
@@ -81,9 +81,9 @@ namespace WELVANOR.ExtendedControls
         /// </summary>
         static void ExtendedFontFamilyPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var layout = (ExtendedLabel)bindable;
+            var label = (ExtendedLabel)bindable;
             var extendedFontFamily = (ExtendedFontFamily)newValue;
-            layout.FontFamily = TextHelper.GetExtendedFontFamilyName(extendedFontFamily);
+            label.FontFamily = TextHelper.GetExtendedFontFamilyName(extendedFontFamily);
         }
 
         public ExtendedLabel()

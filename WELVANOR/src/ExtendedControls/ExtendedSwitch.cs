@@ -51,10 +51,10 @@ namespace WELVANOR.ExtendedControls
         /// </summary>
         static object IsToggledOnLayoutOnlyCoerceValueCallBack(BindableObject bindable, object value)
         {
-            var layout = (ExtendedSwitch)bindable;
-            layout.DisableToggleEvent();
-            layout.IsToggled = (bool)value;
-            layout.EnableToggleEvent();
+            var extendedSwitch = (ExtendedSwitch)bindable;
+            extendedSwitch.DisableToggleEvent();
+            extendedSwitch.IsToggled = (bool)value;
+            extendedSwitch.EnableToggleEvent();
             return value;
         }
 

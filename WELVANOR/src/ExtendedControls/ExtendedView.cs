@@ -45,20 +45,20 @@ namespace WELVANOR.ExtendedControls
 
         static void IsClickablePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var layout = (ExtendedView)bindable;
+            var view = (ExtendedView)bindable;
 
             if ((bool)newValue)
             {
                 // Adds only while its own tap recognizer is not attached, so setting true repeatedly
                 // never stacks a second copy.
-                if (!layout.GestureRecognizers.Contains(layout.tapGestureRecognizer))
+                if (!view.GestureRecognizers.Contains(view.tapGestureRecognizer))
                 {
-                    layout.GestureRecognizers.Add(layout.tapGestureRecognizer);
+                    view.GestureRecognizers.Add(view.tapGestureRecognizer);
                 }
             }
             else
             {
-                layout.GestureRecognizers.Remove(layout.tapGestureRecognizer);
+                view.GestureRecognizers.Remove(view.tapGestureRecognizer);
             }
         }
 

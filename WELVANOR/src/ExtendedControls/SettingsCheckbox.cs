@@ -12,7 +12,7 @@ namespace WELVANOR.ExtendedControls
         /// <summary>
         /// The stack layout containing the label and the box.
         /// </summary>
-        private StackLayout checkbox;
+        private StackLayout captionRow;
 
         /// <summary>
         /// The label containing the summary of what this does
@@ -32,16 +32,16 @@ namespace WELVANOR.ExtendedControls
             Children.Clear();
             // Vertical orientation puts the caption-and-box row above the summary line.
             Orientation = StackOrientation.Vertical;
-            checkbox = new StackLayout { Orientation = StackOrientation.Horizontal };
+            captionRow = new StackLayout { Orientation = StackOrientation.Horizontal };
 
             // The content has the wrong alignment because it's stretched
             boxLabel.HorizontalOptions = LayoutOptions.EndAndExpand;
             textLabel.HorizontalOptions = LayoutOptions.StartAndExpand;
 
             // Set up the content of the stacks
-            checkbox.Children.Add(textLabel);
+            captionRow.Children.Add(textLabel);
             // The caption is added before the box, so the box sits at the right edge of the row.
-            checkbox.Children.Add(boxLabel);
+            captionRow.Children.Add(boxLabel);
             summaryLabel = new Label
             {
                 Style = (Style)Xamarin.Forms.Application.Current.Resources["FooterTextStyle"],
@@ -49,7 +49,7 @@ namespace WELVANOR.ExtendedControls
             };
             // The row is added first and the summary second; swapping them puts the summary above
             // the caption.
-            Children.Add(checkbox);
+            Children.Add(captionRow);
             Children.Add(summaryLabel);
 
             // The style is applied after the children exist, and the lookup throws if the key is

@@ -26,9 +26,9 @@ namespace WELVANOR.Helpers
         {
             List<string> result = new List<string>();
 
-            foreach (PropertyInfo fi in this.GetType().GetTypeInfo().DeclaredProperties)
+            foreach (PropertyInfo property in this.GetType().GetTypeInfo().DeclaredProperties)
             {
-                result.Add(fi.GetValue(this)?.ToString());
+                result.Add(property.GetValue(this)?.ToString());
             }
             return result;
         }

@@ -36,7 +36,7 @@ namespace WELVANOR.Helpers
         public const string English_EN = "en";
         public const string Danish_da_DK = "da-DK";
         public const string Dutch_nl_NL = "nl-NL";
-        public const string German_da_DE = "de-DE";
+        public const string German_de_DE = "de-DE";
         public const string Spanish_es_ES = "es-ES";
         public const string French_fr_FR = "fr-FR";
         public const string Turkish_TR = "tr-TR";

@@ -13,7 +13,7 @@ namespace WELVANOR.Main
         /// Guards OnAppearing so the tab setup or login prompt runs only on the first appearance,
         /// not each time the page reappears.
         /// </summary>
-        private bool firsttime = false;
+        private bool hasAppeared = false;
 
         public MainTabbedPage()
         {
@@ -25,9 +25,9 @@ namespace WELVANOR.Main
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            if (!firsttime)
+            if (!hasAppeared)
             {
-                firsttime = true;
+                hasAppeared = true;
 
                 // Until data has loaded only the contacts tab exists; the login page is pushed
                 // modally instead of adding the permission-dependent tabs.

@@ -276,7 +276,7 @@ namespace WELVANOR.Models
                     Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
                     // The other party is looked up without the logger, since it is often an
                     // outside number with no contact.
-                    Mivonixem mivonixem2 = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.OtherNumber);
+                    Mivonixem otherMivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.OtherNumber);
                     // Call types not listed in GetMivonixemState give Unknown.
                     MivonixemState state = GetMivonixemState(e.CallType);                   
 
@@ -292,17 +292,17 @@ namespace WELVANOR.Models
                     // Transfer tracking runs only when the transfer operation is allowed.
                     if (RA.AllowedOperations.HasTransfer)
                     {
-                        RA.L.TransfercallHandler.TrackCallEvent(e, mivonixem, mivonixem2);
+                        RA.L.TransfercallHandler.TrackCallEvent(e, mivonixem, otherMivonixem);
                     }
 
-                    RA.L.PhonesActivityViewModel.Update(e.Extension, e, mivonixem, mivonixem2, e.Name, e.Extension, e.OtherName, e.OtherNumber);
+                    RA.L.PhonesActivityViewModel.Update(e.Extension, e, mivonixem, otherMivonixem, e.Name, e.Extension, e.OtherName, e.OtherNumber);
                 }
                 else if (castable == typeof(EndEvent))
                 {
                     EndEvent e = (EndEvent)asteriskEvent;
 
                     Mivonixem mivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.Extension, log);
-                    Mivonixem mivonixem2 = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.OtherNumber);
+                    Mivonixem otherMivonixem = RA.L.ContactsViewModel.Contacts.FindMivonixem(e.OtherNumber);
 
                     if (mivonixem != null)
                     {
@@ -321,7 +321,7 @@ namespace WELVANOR.Models
 
                     if (RA.AllowedOperations.HasTransfer)
                     {
-                        RA.L.TransfercallHandler.TrackEndEvent(e, mivonixem, mivonixem2);
+                        RA.L.TransfercallHandler.TrackEndEvent(e, mivonixem, otherMivonixem);
                     }
 
                     RA.L.PhonesActivityViewModel.Update(e.Extension, e, mivonixem);

@@ -23,16 +23,16 @@ namespace WELVANOR.Models {
         Contact contact;
         EmployeeImage dataContent;
         public async Task<Services.DataResponseResult> SaveToServer() {
-            var request = await HttpRequestAsync(RA.Uri.GetUriOfSaveEmployeeImage(), Services.HttpMethodType.Post, dataContent);
+            var result = await HttpRequestAsync(RA.Uri.GetUriOfSaveEmployeeImage(), Services.HttpMethodType.Post, dataContent);
 
             // The setting records only the outcome of the latest upload.
-            if(request.IsSuccessDataRetrieved) {
+            if(result.IsSuccessDataRetrieved) {
                 Helpers.Settings.IsEmployeeImageSavedToBackend = true;
             } else {
                 Helpers.Settings.IsEmployeeImageSavedToBackend = false;
             }
 
-            return request;
+            return result;
         }
     }
 }

@@ -62,7 +62,7 @@ namespace WELVANOR.Models
                     {
                         foreach (Plugin.Contacts.Abstractions.Phone phone in contact.Phones.Distinct())
                         {
-                            var lhis = new LocalContact()
+                            var localContact = new LocalContact()
                             {
                                 Name = contact.DisplayName,
                                 Number = phone.Number,
@@ -71,7 +71,7 @@ namespace WELVANOR.Models
                                 Display = contact.DisplayName + "  " + phone.Number
 
                             };
-                            Collection.Add(lhis);
+                            Collection.Add(localContact);
                         }
                     }
                     // Removes entries with the same name and same number after dashes and spaces

@@ -44,28 +44,28 @@ namespace WELVANOR.Models
                     groupName = $"{AppResources.SpeedDial} ({item.GroupName})";
                 }
 
-                foreach (var sdItem in item.Contacts)
+                foreach (var speedDialContact in item.Contacts)
                 {
                     List<Mivonixem> listOfPhones = new List<Mivonixem>();
                     // The "_sd" suffix on the ID keeps speed-dial contact keys apart from other
                     // contacts. The phone list is filled after the contact is built because each
                     // phone needs the contact as Parent.
-                    var contact = new Contact(sdItem.ContactName, $"{sdItem.ID}_sd", groupName, listOfPhones, EmployeeState.Available, ContactItemType.SpeedDial)
+                    var contact = new Contact(speedDialContact.ContactName, $"{speedDialContact.ID}_sd", groupName, listOfPhones, EmployeeState.Available, ContactItemType.SpeedDial)
                     {
                         Jobtitle = groupName
                     };
 
-                    foreach (var mivoNixem in sdItem.Phones)
+                    foreach (var speedDialPhone in speedDialContact.Phones)
                     {
                         Mivonixem phone = new Mivonixem()
                         {
                             Parent = contact,
                             IsSpeeddial = true,
-                            Email = mivoNixem.Email,
-                            Extension = mivoNixem.Extension,
-                            Name = mivoNixem.Name,
-                            Number = mivoNixem.Number,
-                            PhoneType = mivoNixem.PhoneType,
+                            Email = speedDialPhone.Email,
+                            Extension = speedDialPhone.Extension,
+                            Name = speedDialPhone.Name,
+                            Number = speedDialPhone.Number,
+                            PhoneType = speedDialPhone.PhoneType,
                             State = MivonixemState.Online
                         };
                         listOfPhones.Add(phone);

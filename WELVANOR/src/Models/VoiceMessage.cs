@@ -16,7 +16,7 @@ namespace WELVANOR.Models
     /// </summary>
     public class VoiceMessage : BaseModel
     {
-        bool unread, isnotvalid, iseditmode, isplayermode, isselected, isplaying, isfiledownloadrequired, usemainspeaker, wasplayingbeforedrag;
+        bool unread, isnotvalid, iseditmode, isplayermode, isselected, isplaying, isfiledownloaded, usemainspeaker, wasplayingbeforedrag;
         double playingtime;
 
         public string ID { get; set; }
@@ -39,16 +39,16 @@ namespace WELVANOR.Models
         /// <summary>
         /// True once the audio file has been fetched, so it is not downloaded again.
         /// </summary>
-        public bool IsFileDownloadRequired
+        public bool IsFileDownloaded
         {
-            get => isfiledownloadrequired;
+            get => isfiledownloaded;
             set
             {
-                if (SetProperty(ref isfiledownloadrequired, value))
+                if (SetProperty(ref isfiledownloaded, value))
                     RaisePropertyChanged(nameof(IsDownloaded));
             }
         }
-        public bool IsDownloaded => IsFileDownloadRequired;
+        public bool IsDownloaded => IsFileDownloaded;
 
         public double PlayingTime
         {
@@ -106,11 +106,11 @@ namespace WELVANOR.Models
                 ParentViewModel.ResetAllToDefaultMode();
                 IsPlayerMode = true;
                 ParentViewModel.Refresh();
-                if (!IsFileDownloadRequired)
+                if (!IsFileDownloaded)
                 {
                     var response = await new DownloadVoiceMessageREST(ParentViewModel.VoicemailBox, this).Request();
                     if (response.IsSuccessDataRetrieved)
-                        IsFileDownloadRequired = true;
+                        IsFileDownloaded = true;
                     else
                         await ParentViewModel.DisplayAlert(AppResources.UnknownAction, response.ExtraMessage, AppResources.Ok);
                 }

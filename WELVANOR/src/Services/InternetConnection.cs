@@ -53,7 +53,7 @@ namespace WELVANOR.Services
 
         private bool onSleep = false;
         private TimeSpan onSleepInterval = TimeSpan.FromSeconds(50);
-        private CancellationTokenSource cancellationToken = new CancellationTokenSource();
+        private CancellationTokenSource sleepCancellation = new CancellationTokenSource();
 
         /// <summary>
         /// Drops the subscription only after the app has slept 50 seconds without a resume.
@@ -68,7 +68,7 @@ namespace WELVANOR.Services
             {
                 Log.Info("HandleOnSleep()");
 
-                await Task.Delay(onSleepInterval, cancellationToken.Token);
+                await Task.Delay(onSleepInterval, sleepCancellation.Token);
 
                 onSleep = true;
                 UnsubscribeToConnectivityChanged();
@@ -84,8 +84,8 @@ namespace WELVANOR.Services
             Log.Info("HandleOnResume()");
             
             // A cancelled source cannot be reset, so a fresh one is needed for the next sleep.
-            cancellationToken.Cancel();
-            cancellationToken = new CancellationTokenSource();
+            sleepCancellation.Cancel();
+            sleepCancellation = new CancellationTokenSource();
 
             // Resubscribes only if the sleep delay ran to the end; otherwise the subscription was
             // never dropped.

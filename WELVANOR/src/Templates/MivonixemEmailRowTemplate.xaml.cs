@@ -14,10 +14,10 @@ namespace WELVANOR.Templates
         private void Email_Clicked(object sender, System.EventArgs e)
         {
             // The address comes from the label's bound Email text. An empty address opens nothing.
-            var number = numberLabel.Text;
-            if (!string.IsNullOrEmpty(number))
+            var email = emailLabel.Text;
+            if (!string.IsNullOrEmpty(email))
             {
-                Device.OpenUri(new System.Uri("mailto:" + number));
+                Device.OpenUri(new System.Uri("mailto:" + email));
             }
         }
 

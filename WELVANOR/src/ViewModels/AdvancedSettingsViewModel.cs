@@ -14,7 +14,7 @@ namespace WELVANOR.ViewModels
 
         public AdvancedSettingsViewModel() 
         {
-            phoneEventsVM = RA.L.PhonesActivityViewModel;
+            phonesActivityVM = RA.L.PhonesActivityViewModel;
         }
         #endregion -- Initialize --
 
@@ -23,7 +23,7 @@ namespace WELVANOR.ViewModels
         {
             get => Settings.IsPhonesActivityEnabled;
             // Writes the setting and pushes the same value to the live phones activity view model.
-            set => Settings.IsPhonesActivityEnabled = phoneEventsVM.IsPhonesActivityEnabled = value;
+            set => Settings.IsPhonesActivityEnabled = phonesActivityVM.IsPhonesActivityEnabled = value;
         }
 
         public bool IsPhoneActivityEntryDetailVisible
@@ -33,7 +33,7 @@ namespace WELVANOR.ViewModels
             {
                 Settings.IsPhoneActivityEntryDetailVisible = value;
                 // The setting is saved first, then the activity list applies the new visibility.
-                phoneEventsVM.SetPhoneEntryDetailVisibility(value);
+                phonesActivityVM.SetPhoneEntryDetailVisibility(value);
             }
         }
 
@@ -43,7 +43,7 @@ namespace WELVANOR.ViewModels
             set 
             {
                 Settings.IsPhoneActivityEntryOtherPhoneVisible = value;
-                phoneEventsVM.SetPhoneEntryOtherPhoneVisibility(value);
+                phonesActivityVM.SetPhoneEntryOtherPhoneVisibility(value);
             }
         }
 
@@ -55,7 +55,7 @@ namespace WELVANOR.ViewModels
         #endregion -- Public properties --
 
         #region -- Attributes --
-        private PhonesActivityViewModel phoneEventsVM;
+        private PhonesActivityViewModel phonesActivityVM;
         #endregion -- Attributes --
     }
 }

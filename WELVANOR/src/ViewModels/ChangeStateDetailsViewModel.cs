@@ -42,21 +42,21 @@ namespace WELVANOR.ViewModels
             // null when Contact is null.
             Collection = GetMivonixemsActionState();
 
-            var s  = StateScheduleRow?.StateSchedule;
-            if (s != null)
+            var schedule = StateScheduleRow?.StateSchedule;
+            if (schedule != null)
             {
                 AutomaticTimeExpirationIsToggled = true;
                 
                 // An existing schedule is assumed to have both planned times; .Value throws if
                 // either is null.
-                PlannedStartTimePicker = s.PlannedStartTime.Value.TimeOfDay;
-                PlannedStartDatePicker = s.PlannedStartTime.Value.Date;
+                PlannedStartTimePicker = schedule.PlannedStartTime.Value.TimeOfDay;
+                PlannedStartDatePicker = schedule.PlannedStartTime.Value.Date;
                 
-                PlannedEndTimePicker = s.PlannedEndTime.Value.TimeOfDay;
-                PlannedEndDatePicker = s.PlannedEndTime.Value.Date;
+                PlannedEndTimePicker = schedule.PlannedEndTime.Value.TimeOfDay;
+                PlannedEndDatePicker = schedule.PlannedEndTime.Value.Date;
                 
                 DelayedStartIsChecked = true;
-                Description = s.Description;
+                Description = schedule.Description;
             }
             else
             {
@@ -131,11 +131,11 @@ namespace WELVANOR.ViewModels
 
         }
 
-        bool phoneactinSwitchIsToggled;
+        bool dndPauseSwitchIsToggled;
         public bool DNDPauseSwitchIsToggled
         {
-            get { return phoneactinSwitchIsToggled; }
-            set { SetProperty(ref phoneactinSwitchIsToggled, value); }
+            get { return dndPauseSwitchIsToggled; }
+            set { SetProperty(ref dndPauseSwitchIsToggled, value); }
         }
         
         List<MivonixemActionState> collection;
@@ -161,12 +161,12 @@ namespace WELVANOR.ViewModels
             foreach (var mivonixem in Contact.Mivonixems)
             {
                 var actionpair = pairs?.FirstOrDefault(x => x.Mivonixem == mivonixem);
-                var add = new MivonixemActionState(mivonixem, actionpair);
+                var actionState = new MivonixemActionState(mivonixem, actionpair);
                 if (actionpair != null)
                 {
                     DNDPauseSwitchIsToggled = true;
                 }
-                items.Add(add);
+                items.Add(actionState);
             }
             return items;
         }

@@ -93,8 +93,8 @@ namespace WELVANOR.ViewModels
 
             // Events are ordered by start time before binding, whatever order the request returned
             // them in.
-            var sortedCalendarsREST = calEvents.Collection.OrderBy(x => x.StartTime);
-            CalendarItemsSource = new ObservableList<CalendarEvent>(sortedCalendarsREST.ToList());
+            var sortedEvents = calEvents.Collection.OrderBy(x => x.StartTime);
+            CalendarItemsSource = new ObservableList<CalendarEvent>(sortedEvents.ToList());
             TodayCalendarItemsSource = calEvents.GetCalendarsOfSpecificDay(DateTime.Today);
             IsCalendarInitialized = true;
 

@@ -92,8 +92,8 @@ namespace WELVANOR.ViewModels
 		{
 			var dataModel = new UserAuth { Username = Username, Password = Password };
 			var userLogin = new UserLoginREST(dataModel);
-			var resultResult = await userLogin.Request();
-			if (resultResult.IsSuccessDataRetrieved)
+			var loginResult = await userLogin.Request();
+			if (loginResult.IsSuccessDataRetrieved)
 			{
 				RA.L.LoggedInUser = userLogin.DataModel;
 				RA.AllowedOperations.InitializePermissions();
@@ -112,17 +112,17 @@ namespace WELVANOR.ViewModels
 			}
 
 			Settings.IsUserLoggedIn = false;
-			if (resultResult.StatusCode == HttpStatusCode.Forbidden)
+			if (loginResult.StatusCode == HttpStatusCode.Forbidden)
 			{
 				FailureLoginText = Resx.AppResources.InvalidUser;
 			}
-			else if (string.IsNullOrEmpty(resultResult.ExceptionMessage))
+			else if (string.IsNullOrEmpty(loginResult.ExceptionMessage))
 			{
-				FailureLoginText = $"{resultResult.StatusCode}";
+				FailureLoginText = $"{loginResult.StatusCode}";
 			}
 			else
 			{
-				FailureLoginText = resultResult.ExceptionMessage;
+				FailureLoginText = loginResult.ExceptionMessage;
 			}
 			return false;
 		}

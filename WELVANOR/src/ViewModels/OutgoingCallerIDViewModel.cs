@@ -352,8 +352,8 @@ namespace WELVANOR.ViewModels
                     // that update fails the call is not placed.
                     if (chosen_id.Number != SelectedOutgoingCallerID?.Number)
                     {
-                        var caller_id = await UpdateCallerID(chosen_id);
-                        if (!caller_id.IsSuccessDataRetrieved)
+                        var updateResult = await UpdateCallerID(chosen_id);
+                        if (!updateResult.IsSuccessDataRetrieved)
                         {
                             return false;
                         }

@@ -93,7 +93,7 @@ namespace WELVANOR.ViewModels
                 {
                     if (queueMemberRow.IsToggled)
                     {
-                        QueueMemberActionREST querymember = new QueueMemberActionREST(new QueueMember()
+                        QueueMemberActionREST memberAction = new QueueMemberActionREST(new QueueMember()
                         {
                             Parent = Queue,
                             Mivonixem = queueMemberRow.Mivonixem,
@@ -101,7 +101,7 @@ namespace WELVANOR.ViewModels
                             Priority = queueMemberRow.Priority
                         });
 
-                        Services.DataResponseResult res = await querymember.Add();
+                        Services.DataResponseResult res = await memberAction.Add();
                         success = res.IsSuccessDataRetrieved;
                         // Messages from every request are concatenated, so several results appear
                         // in one alert or toast.
@@ -119,16 +119,16 @@ namespace WELVANOR.ViewModels
                         {
                             member.Priority = queueMemberRow.Priority;
 
-                            QueueMemberActionREST querymember = new QueueMemberActionREST(member);
-                            Services.DataResponseResult res = await querymember.Update();
+                            QueueMemberActionREST memberAction = new QueueMemberActionREST(member);
+                            Services.DataResponseResult res = await memberAction.Update();
                             success = res.IsSuccessDataRetrieved;
                             msg += res.ExtraMessage;
                         }
                     }
                     else if (!queueMemberRow.IsToggled)
                     {
-                        QueueMemberActionREST querymember = new QueueMemberActionREST(member);
-                        Services.DataResponseResult res = await querymember.Delete();
+                        QueueMemberActionREST memberAction = new QueueMemberActionREST(member);
+                        Services.DataResponseResult res = await memberAction.Delete();
                         success = res.IsSuccessDataRetrieved;
                         msg += res.ExtraMessage;
                     }

@@ -20,11 +20,10 @@ namespace WELVANOR.ViewModels
         /// </summary>
         public QueuesVisibilityViewModel()
         {
-            // Despite the variable name, this is the queues view model.
-            QueuesViewModel contactsVM = RA.L.QueuesViewModel;
+            QueuesViewModel queuesVM = RA.L.QueuesViewModel;
 
             // Init source.
-            ItemsSource = Collection = contactsVM.Collection.OrderBy(x => x.IsVisible).ThenBy(x => x.Name).ToList();
+            ItemsSource = Collection = queuesVM.Collection.OrderBy(x => x.IsVisible).ThenBy(x => x.Name).ToList();
 
             // Init search command.
             SearchTextChangedCommand = new Command<TextChangedEventArgs>((e) =>
@@ -67,8 +66,8 @@ namespace WELVANOR.ViewModels
             BackCommand = new Command(() =>
             {
                 // Hidden ids must be saved first because Refresh reads them back from Settings.
-                Helpers.Settings.InvisibleQueuesIdString = contactsVM.GetInvisibleQueuesIdAsString();
-                contactsVM.Refresh();
+                Helpers.Settings.InvisibleQueuesIdString = queuesVM.GetInvisibleQueuesIdAsString();
+                queuesVM.Refresh();
             });
         }
         #endregion -- Initialize --

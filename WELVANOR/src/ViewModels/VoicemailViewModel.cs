@@ -30,7 +30,7 @@ namespace WELVANOR.ViewModels
         /// </summary>
         public static string VoicemailItemErrorText { get; set; } = AppResources.Voicemail_MessageIsUnavailable;
         private IAudioPlayListFactory _audioPlayListFactory;
-        private string headeroverview;
+        private string headertext;
         private IEnumerable itemssource;
         private bool iseditenabled;
         private bool isshareenabled;
@@ -91,14 +91,14 @@ namespace WELVANOR.ViewModels
                 // disabled.
                 if (selectedMessage == null) { return; }
 
-                // IsFileDownloadRequired set to true marks the file as already fetched, so the
-                // download runs only when it is false.
-                if (!selectedMessage.IsFileDownloadRequired)
+                // The file is downloaded only when IsFileDownloaded is false, i.e. it has not been
+                // fetched yet.
+                if (!selectedMessage.IsFileDownloaded)
                 {
                     var action = new DownloadVoiceMessageREST(VoicemailBox, selectedMessage);
                     var response = await action.Request();
                     if (response.IsSuccessDataRetrieved)
-                        selectedMessage.IsFileDownloadRequired = true;
+                        selectedMessage.IsFileDownloaded = true;
                     else
                     {
                         await DisplayAlert(AppResources.UnknownAction, response.ExtraMessage, AppResources.Ok);
@@ -118,8 +118,8 @@ namespace WELVANOR.ViewModels
                 string mediaType = "audio/mpeg";
                 // The file is looked up by message ID, so it must have been downloaded under that
                 // name beforehand.
-                var fileName = new Xamarin.Essentials.ShareFile(VoiceMessage.GetFileName(selectedMessage.ID), mediaType);
-                await Share.RequestAsync(new ShareFileRequest(selectedMessage.CallerID_Name, fileName));
+                var shareFile = new Xamarin.Essentials.ShareFile(VoiceMessage.GetFileName(selectedMessage.ID), mediaType);
+                await Share.RequestAsync(new ShareFileRequest(selectedMessage.CallerID_Name, shareFile));
                 IsShareEnabled = true;
                 IsBusy = false;
                 RefreshSahreAndDeleteAvailability();
@@ -216,8 +216,8 @@ namespace WELVANOR.ViewModels
 
         public string HeaderText
         {
-            get { return headeroverview; }
-            set { SetProperty(ref headeroverview, value); }
+            get { return headertext; }
+            set { SetProperty(ref headertext, value); }
         }
 
         public IEnumerable ItemsSource

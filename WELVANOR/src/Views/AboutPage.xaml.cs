@@ -32,13 +32,13 @@ namespace WELVANOR.Views
                 Asterisks = RA.L.AsteriskConnectionManager;
                 Communicator = RA.L.CommunicatorConnectionManager;
 
-                State = Endpoint.Instance.Host;
+                Host = Endpoint.Instance.Host;
             }
 
             public ConnectionManager Asterisks { get; set; }
             public ConnectionManager Communicator { get; set; }
 
-            public string State { get; set; }
+            public string Host { get; set; }
         }
     }
 }
