@@ -71,12 +71,12 @@ namespace WELVANOR.Tests
             Assert.True(Top<EmployeeStateSpecifierPage>(session));
             session.Do("tap " + AppResources.Lunch);
             session.Do("answer " + AppResources.Meeting);
-            session.Do("type customTextEditor Room 4");
+            session.Do("type customTextEditor Room 4 & #5");
             session.Do("tap " + AppResources.Save);
 
-            session.WaitUntil(() => Employee(session).StateID == (int)EmployeeState.Meeting && Employee(session).Description == "Room 4");
+            session.WaitUntil(() => Employee(session).StateID == (int)EmployeeState.Meeting && Employee(session).Description == "Room 4 & #5");
             session.WaitUntil(() => !Top<EmployeeStateSpecifierPage>(session));
-            session.WaitForScreen($"{AppResources.Meeting}{Nl}Room 4");
+            session.WaitForScreen($"{AppResources.Meeting}{Nl}Room 4 & #5");
         }
 
         [Fact]

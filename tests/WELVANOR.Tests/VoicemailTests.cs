@@ -142,7 +142,7 @@ namespace WELVANOR.Tests
         }
 
         [Fact]
-        public void PlayList_OnTheStandInPlayer_PlaysPausesSeeksAndOutlivesRemovingANeverPlayedItem()
+        public void PlayList_OnTheStandInPlayer_PlaysPausesSeeksAndOutlivesRemovingANeverPlayedItemAndCommandsForIt()
         {
             using var session = new AppSession();
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "welvanor-playlist-" + Environment.ProcessId)).FullName;
@@ -159,8 +159,10 @@ namespace WELVANOR.Tests
             list.ChangeSpeaker("b", OutputSpeakerType.Main).Wait();
             list.Seek("b", 1).Wait();
             list.RemoveAudioItem("b").Wait();
+            list.Pause("b").Wait();
             list.Play("a", new AudioSettingContext(OutputSpeakerType.Main, 0)).Wait();
-            session.WaitUntil(() => list.IsPlaying && list.GetPosition("a") >= 0.3);
+            list.Seek("a", 1).Wait();
+            session.WaitUntil(() => list.IsPlaying && list.GetPosition("a") >= 1.3);
 
             list.Pause("a").Wait();
             session.WaitUntil(() => Saw(AudioPlaybackState.Paused));

@@ -179,9 +179,8 @@ namespace WELVANOR.Services
         public BackendDataUri GetUriOfSetEmployeeStateWithDesc(int companyID, int employeeID, EmployeeState stateID, string description)
         {
             BackendDataUri dataType = new BackendDataUri();
-            // StateID is sent as the enum's integer value. The description is inserted without
-            // encoding.
-            dataType.Uri = string.Format("{0}SetEmployeeStateWithDesc/?CompanyID={1}&EmployeeID={2}&StateID={3}&Desc={4}", REST_API_SERVER, companyID, employeeID, (int)stateID, description);
+            // StateID is sent as the enum's integer value. The description is encoded as query data.
+            dataType.Uri = string.Format("{0}SetEmployeeStateWithDesc/?CompanyID={1}&EmployeeID={2}&StateID={3}&Desc={4}", REST_API_SERVER, companyID, employeeID, (int)stateID, System.Uri.EscapeDataString(description ?? ""));
             dataType.LogDataType = "SetEmployeeStateWithDesc";
             return dataType;
         }

@@ -53,9 +53,10 @@ namespace WELVANOR.Core.Services.Audio.PlayList
         }
 
         /// <summary>
-        /// Reads the dictionary from the caller's thread while the worker may be removing entries.
+        /// Reads the dictionary from the caller's thread under the lock the worker takes to remove
+        /// entries.
         /// </summary>
-        public bool IsPlaying => _audibles.Any(kvp => kvp.Value.IsPlaying);
+        public bool IsPlaying { get { lock (_audibles) return _audibles.Any(kvp => kvp.Value.IsPlaying); } }
 
         private bool _shouldTerminate { get; set; }
         bool IAudioPlayListEventTrigger.EnableAudioPlayTimeChangedEvents { get => _enableAudioPlayTimeChangedEvents; set => _enableAudioPlayTimeChangedEvents = value; }
@@ -157,7 +158,7 @@ namespace WELVANOR.Core.Services.Audio.PlayList
         /// </summary>
         public double GetPosition(string key)
         {
-            return _audibles[key].AudioPlayThread?.GetPosition() ?? 0;
+            lock (_audibles) return _audibles[key].AudioPlayThread?.GetPosition() ?? 0;
         }
 
         /// <summary>
@@ -223,11 +224,11 @@ namespace WELVANOR.Core.Services.Audio.PlayList
                     Log($"Message found. Message Type: {message.AudioPlayListMessageType}");
 
                     AudioItem audioItem = null;
-                    // Only TerminateSelf carries a null key; any other message with an unknown key
-                    // throws and ends the worker loop.
-                    if (message.Key != null)
+                    // Only TerminateSelf carries a null key; a message for a key that is not (or no
+                    // longer) in the list is skipped.
+                    if (message.Key != null && !_audibles.TryGetValue(message.Key, out audioItem))
                     {
-                        audioItem = _audibles[message.Key];
+                        continue;
                     }
 
                     switch (message.AudioPlayListMessageType)
@@ -288,7 +289,7 @@ namespace WELVANOR.Core.Services.Audio.PlayList
                 await Task.Delay(100);
             }
 
-            _audibles.Remove(item.Key);
+            lock (_audibles) _audibles.Remove(item.Key);
 
             await Task.CompletedTask;
         }

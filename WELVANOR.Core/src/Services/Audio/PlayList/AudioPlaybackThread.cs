@@ -97,12 +97,12 @@ namespace WELVANOR.Core.Services.Audio.PlayList
         }
 
         /// <summary>
-        /// Waits until the previous message has been handled, but a message sent between the Set
-        /// and the worker picking it up overwrites the earlier one.
+        /// Waits until the previous message has been picked up and handled, so a message sent
+        /// right after another never overwrites it.
         /// </summary>
         public void SendMessage(AudioPlaybackMessageType message, params object[] parameters)
         {
-            while (_isBusy)
+            while (_isBusy || _mre.WaitOne(0))
             {
                 Thread.Sleep(50);
             }
